@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.calnero.core.assetloader;
+using com.calnero.core.assetloader.AssetLoaderService;
 using com.calnero.core.localization;
 using com.calnero.core.objective;
 using com.calnero.core.quest;

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using FluxCore;
 
 public class GlobalExceptionHandler : MonoBehaviour
 {

@@ -4,6 +4,7 @@ using UnityEngine;
 using FluxCore.DataGenerator;
 using Zenject;
 using FluxCore.Social;
+using FluxCore;
 
 /// <summary>
 /// Inbox tab that shows one of three containers: not connected, empty, or a list of gift requests

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using FluxCore.DataGenerator;
+using UnityEngine;
+
+public enum SelectionPopUpTypes
+{
+    SWITCH,
+    MERGE,
+    CONNECT
+}
+
+/// <summary>Input for LoadDataSelectionPopup: both data sets, and the choice (true = the device data).</summary>
+public class LoadDataSelectionPopupData : PopupData
+{
+    public Dictionary<string, SerializableData> dataLocal;
+    public Dictionary<string, SerializableData> dataRemote;
+    public Action<bool> chooseFunction;
+
+    public LoadDataSelectionPopupData(string name, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote, Action<bool> chooseFunction, Action callback = null, Transform parent = null, List<object> quickParameters = null)
+        : base(name, callback, parent, quickParameters)
+    {
+        this.dataLocal = dataLocal;
+        this.dataRemote = dataRemote;
+        this.chooseFunction = chooseFunction;
+    }
+}

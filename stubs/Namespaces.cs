@@ -1,0 +1,22 @@
+// Stand-in for the using-only namespaces of outside libraries (src names them only in `using` lines); each holds an internal marker type, since an empty namespace does not reach another assembly.
+namespace Tutorial { internal static class UsingOnly { } }
+namespace CityComponent.Ingredient { internal static class UsingOnly { } }
+namespace FSM.States { internal static class UsingOnly { } }
+namespace SimpleSpielLibrary.Utils { internal static class UsingOnly { } }
+namespace DG.TweeningExtensions { internal static class UsingOnly { } }
+namespace DG.TweeningExtensions.Containers { internal static class UsingOnly { } }
+namespace Enums { internal static class UsingOnly { } }
+namespace CoreExtensions { internal static class UsingOnly { } }
+namespace Leopotam.Ecs { internal static class UsingOnly { } }
+namespace FluxCore.Collections { internal static class UsingOnly { } }
+namespace AdvancedStateMachine { internal static class UsingOnly { } }
+namespace com.calnero.core.extensions { internal static class UsingOnly { } }
+namespace com.calnero.core.assetloader { internal static class UsingOnly { } }
+namespace com.calnero.core.assetloader.xsl { internal static class UsingOnly { } }
+namespace com.calnero.core.localization { internal static class UsingOnly { } }
+namespace com.calnero.core.localstorage { internal static class UsingOnly { } }
+namespace com.calnero.core.quest { internal static class UsingOnly { } }
+namespace com.calnero.xml { internal static class UsingOnly { } }
+namespace com.calnero.XML { internal static class UsingOnly { } }
+namespace com.calnero.networking { internal static class UsingOnly { } }
+namespace com.calnero.tasking.commandTasks { internal static class UsingOnly { } }
