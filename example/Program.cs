@@ -53,12 +53,14 @@ public static class Program
 
 	static void Run(string line)
 	{
-		string[] p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// Words split on spaces; a PATH or TEXT with spaces goes in double quotes.
+		string[] p = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|(\\S+)")
+			.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
 		switch (p[0])
 		{
 			case "tick": Engine.Tick(float.Parse(p[1], CultureInfo.InvariantCulture)); break;
 			case "click": Click(Find(p[1])); break;
-			case "type": Find(p[1]).GetComponent<InputField>().text = line.Substring(line.IndexOf(p[1]) + p[1].Length).Trim(); break;
+			case "type": Find(p[1]).GetComponent<InputField>().text = string.Join(" ", p.Skip(2)); break;
 			case "toggle": var t = Find(p[1]).GetComponent<Toggle>(); t.isOn = !t.isOn; break;
 			case "select": Find(p[1]).GetComponent<Dropdown>().value = int.Parse(p[2]); break;
 			case "press":
@@ -66,7 +68,7 @@ public static class Program
 				Input.SetMouseButton(0, true);
 				break;
 			case "release": Input.SetMouseButton(0, false); break;
-			case "menu": Menu(Find(p[1]), line.Substring(line.IndexOf(p[1]) + p[1].Length).Trim()); break;
+			case "menu": Menu(Find(p[1]), string.Join(" ", p.Skip(2))); break;
 			case "show":
 				var data = new PopupData(p[1], null, null, p.Skip(2).Cast<object>().ToList());
 				context.Container.Resolve<PopupManager>().Show(p[1], data);
