@@ -70,8 +70,8 @@ public static class Program
 			case "release": Input.SetMouseButton(0, false); break;
 			case "menu": Menu(Find(p[1]), string.Join(" ", p.Skip(2))); break;
 			case "show":
-				var data = new PopupData(p[1], null, null, p.Skip(2).Cast<object>().ToList());
-				context.Container.Resolve<PopupManager>().Show(p[1], data);
+				var data = SamplePopupData.For(p) ?? new PopupData(p[1], null, null, p.Skip(2).Cast<object>().ToList());
+				SamplePopupData.Init(context.Container.Resolve<PopupManager>().Show(p[1], data), p);
 				break;
 			case "tree":
 				if (p.Length > 1) Print(Find(p[1]).transform, 0);
@@ -93,12 +93,7 @@ public static class Program
 	static void Click(GameObject go)
 	{
 		var button = go.GetComponent<Button>();
-		if (button != null)
-		{
-			if (!button.interactable) { Console.WriteLine("! " + go.name + " is not interactable"); return; }
-			button.onClick.Invoke();
-			return;
-		}
+		if (button != null && !button.interactable) Console.WriteLine("! " + go.name + " is not interactable");
 		var handlers = go.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>().ToList();
 		if (handlers.Count == 0) throw new Exception(go.name + " takes no click");
 		foreach (var h in handlers) h.OnPointerClick(new PointerEventData(EventSystem.current));

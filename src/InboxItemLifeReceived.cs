@@ -115,6 +115,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             });
             yield return new WaitForSeconds(TweenInterval);
         }
+        _giftMessages.RemoveRange(0, _giftMessages.Count - remainingGift);
 
         yield return new WaitForSeconds(TweenDuration);
         

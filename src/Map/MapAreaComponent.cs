@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>Root of an area template; its items are the MapItemBase objects under it, keyed by object name.</summary>
 public class MapAreaComponent : MonoBehaviour
 {
-    /// <summary>The items the prefab builds (children of the area); the map also finds deeper MapItemBase objects.</summary>
-    public List<MapItemBase> Items = new List<MapItemBase>();
+    /// <summary>The area's "Items" child, which holds the item objects.</summary>
+    public MapItemGroup Items;
 
     Dictionary<string, MapItemBase> _items;
 
@@ -32,4 +32,10 @@ public class MapAreaComponent : MonoBehaviour
         MapItemBase item;
         return mapItemDict.TryGetValue(templateName, out item) ? item : null;
     }
+}
+
+/// <summary>The object holding an area's items; the prefab builds them as its children.</summary>
+public class MapItemGroup : MonoBehaviour
+{
+    public List<MapItemBase> Items = new List<MapItemBase>();
 }

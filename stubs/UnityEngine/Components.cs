@@ -68,15 +68,75 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    /// <summary>Records what was asked of it: the host reads CurrentState and Triggers.</summary>
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    /// <summary>Plays a state's clip on the engine clock (defaultState once live): events go to the object's scripts by method name; at its end the clip shows/hides the named children. The host reads CurrentState and Triggers.</summary>
     public class Animator : Behaviour
     {
+        [Serializable]
+        public class Clip
+        {
+            public string name;
+            public float length;
+            public List<AnimationEvent> events = new List<AnimationEvent>();
+            public List<string> show = new List<string>(), hide = new List<string>();
+        }
+
+        internal static readonly List<Animator> s_All = new List<Animator>();
         public float speed = 1f;
+        public string defaultState;
+        public List<Clip> clips = new List<Clip>();
+        Clip m_Clip;
+        List<AnimationEvent> m_Events;
+        float m_Time;
+        int m_Next;
         public string CurrentState { get; private set; }
         public List<string> Triggers { get; } = new List<string>();
+        public Animator() { s_All.Add(this); }
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer, float normalizedTime = 0f) => CurrentState = stateName;
+        public void Play(string stateName, int layer, float normalizedTime = 0f)
+        {
+            CurrentState = stateName;
+            m_Clip = clips?.Find(c => c.name == stateName);
+            m_Events = m_Clip?.events?.OrderBy(e => e.time).ToList();
+            m_Time = m_Clip == null ? 0f : normalizedTime * m_Clip.length;
+            m_Next = 0;
+        }
         public void SetTrigger(string name) => Triggers.Add(name);
+
+        internal static void UpdateAll(float deltaTime)
+        {
+            s_All.RemoveAll(a => a.m_Destroyed);
+            foreach (var a in s_All.ToArray())
+                if (a.m_Enabled && a.gameObject.IsLive) a.Advance(deltaTime);
+        }
+
+        void Advance(float deltaTime)
+        {
+            if (CurrentState == null && !string.IsNullOrEmpty(defaultState)) Play(defaultState);
+            var clip = m_Clip;
+            if (clip == null) return;
+            m_Time += deltaTime * speed;
+            while (m_Clip == clip && m_Events != null && m_Next < m_Events.Count && m_Events[m_Next].time <= m_Time + 1e-5f && !m_Destroyed)
+                Send(m_Events[m_Next++].functionName, clip.name);
+            if (m_Clip != clip || m_Time < clip.length) return;
+            m_Clip = null;
+            foreach (var p in clip.show ?? new List<string>()) transform.Find(p)?.gameObject.SetActive(true);
+            foreach (var p in clip.hide ?? new List<string>()) transform.Find(p)?.gameObject.SetActive(false);
+        }
+
+        void Send(string method, string clip)
+        {
+            bool received = false;
+            foreach (var mb in gameObject.GetComponents<MonoBehaviour>())
+                if (Engine.FindMethod(mb.GetType(), method) != null) { received = true; Engine.Call(mb, method); }
+            if (!received) Debug.LogError($"'{name}' AnimationEvent '{method}' on animation '{clip}' has no receiver! Are you missing a component?");
+        }
     }
 
 

@@ -54,6 +54,7 @@ namespace UnityEngine
                 if (c.m_Wait != null && c.m_Wait()) continue;
                 c.Step();
             }
+            Animator.UpdateAll(s_DeltaTime);
             Run(list, "LateUpdate");
             foreach (var p in s_Pending.ToArray())
                 if (p.due <= s_Time + 1e-6) { s_Pending.Remove(p); DestroyNow(p.obj); }
@@ -69,7 +70,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var r in s_Roots.ToArray()) DestroyNow(r);
-            s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Pending.Clear();
+            s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Pending.Clear(); Animator.s_All.Clear();
             s_Time = s_Unscaled = 0; s_DeltaTime = s_UnscaledDelta = 0; s_Frame = 0; s_TimeScale = 1f; s_FixedDelta = FixedStep;
             QuitRequested = false;
             PlayerPrefs.Unload(); Input.Reset(); Screen.Reset(); Random.Reset(); Resources.ClearCache();

@@ -160,7 +160,7 @@ namespace UnityEngine
             if (t == typeof(GameObject)) { Nest(go, () => Build(go, o)); return go; }
             var c = At(go, t);
             if (c != null) Nest(go, () => Serializer.Populate(c, o, this));
-            return c;
+            return c is Transform ? go.transform : c; // a UI component added meanwhile swaps the Transform for a RectTransform
         }
 
         Transform m_Owner;

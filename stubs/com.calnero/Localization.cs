@@ -118,6 +118,7 @@ namespace com.calnero.localization.ui
     {
         public string localizationKey;
         private string[] _replacements;
+        private string _shownKey;
 
         private void OnEnable()
         {
@@ -128,6 +129,13 @@ namespace com.calnero.localization.ui
         private void OnDisable()
         {
             CancelSubscription();
+        }
+
+        /// <summary>A key set straight on the field shows from the next frame.</summary>
+        private void Update()
+        {
+            if (localizationKey != _shownKey)
+                Refresh();
         }
 
         public void SetLocalizationTextKey(string key)
@@ -167,6 +175,7 @@ namespace com.calnero.localization.ui
 
         private void Refresh()
         {
+            _shownKey = localizationKey;
             if (string.IsNullOrEmpty(localizationKey))
                 return;
             Text text = GetComponent<Text>();

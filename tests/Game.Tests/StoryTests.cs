@@ -1,17 +1,139 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.calnero.core.objective;
 using com.calnero.quests;
+using FluxCore;
 using UnityEngine;
 using Xunit;
 
 public class StoryTests
 {
+	static ExtendedQuestManager Eqm => ExtendedQuestManager.Instance;
+	static ActiveQuest Quest(int id) => QuestManager.Instance.activeQuestCollection.FindQuestById(id);
+	static ActiveTask Task(int id) => Quest(id / 100).ActiveTaskList.Find(t => t.TaskId == id);
+	static string Current => CutsceneManager.Instance.currentCutscene?.CutSceneId;
+
+	/// <summary>Boots a player with saved progress "quest:state:task states" (tasks 101, 102...).</summary>
+	static void BootWith(params string[] quests)
+	{
+		string dir = Directory.CreateTempSubdirectory("game").FullName;
+		Scene.Boot(dataPath: dir);
+		PlayerPrefs.SetString(QuestManager.ProgressKey, "[" + string.Join(",", quests.Select(q =>
+		{
+			var p = q.Split(':');
+			var t = p[2].Split(',').Select((s, i) => $"{{\"Id\":{p[0]}0{i + 1},\"State\":\"{s}\"}}");
+			return $"{{\"Id\":{p[0]},\"State\":\"{p[1]}\",\"Tasks\":[{string.Join(",", t)}]}}";
+		})) + "]");
+		PlayerPrefs.Save();
+		Scene.Boot(dataPath: dir);
+		Engine.Tick(0.3f);
+	}
+
 	[Fact]
-	public void NewPlayerStartsTheStoryWithTheFirstQuestsPreScene()
+	public void NewPlayerPlaysTheStoryFromQuestToQuest()
 	{
 		Scene.Boot();
 		Engine.Tick(1.5f);
-		var quest = QuestManager.Instance.activeQuestCollection.FindQuestById(1);
-		Assert.Equal(QuestStateType.AVAILABLE, quest.QuestState);
-		Assert.Equal("Intro", CutsceneManager.Instance.currentCutscene.CutSceneId);
-		Assert.Equal(1, ExtendedQuestManager.Instance.ActiveAreaId);
+		Assert.Equal(QuestStateType.AVAILABLE, Quest(1).QuestState);
+		Assert.Equal("Intro", Current);
+		Engine.Tick(4.5f);
+		Eqm.CompleteTask(Task(101));
+		Assert.Equal("ChefCooks", Current);
+		Engine.Tick(3.2f);
+		Assert.Equal("WaiterArrives", Current);
+		Engine.Tick(5f);
+		Eqm.CompleteTask(Task(102));
+		Assert.Equal((QuestStateType.DONE, "FirstDish"), (Quest(1).QuestState, Current));
+		Assert.Null(Quest(2));
+		Engine.Tick(2f);
+		Assert.Equal((QuestStateType.AVAILABLE, "SofaOrder"), (Quest(2).QuestState, Current));
+		Scene.Boot(dataPath: Application.persistentDataPath);
+		Engine.Tick(0.3f);
+		Assert.Equal((TaskState.DONE, QuestStateType.AVAILABLE), (Task(102).State, Quest(2).QuestState));
+	}
+
+	[Fact]
+	public void GraphListsAncestorsRootFirstAndMergesLists()
+	{
+		var g = new Graph<string>();
+		g.Add("A", "B");
+		g.Add("B", "C");
+		Assert.Equal(new[] { "A", "B" }, g.ListToRoot("C"));
+		Assert.Equal(new[] { "A", "C", "B" }, g.ListMerge(new List<string> { "A", "B" }, new List<string> { "A", "C" }));
+		Assert.Equal(new[] { "A", "B" }, g.ListMerge(new List<string> { "B" }, new List<string> { "A", "B" }));
+	}
+
+	[Fact]
+	public void LastQuestsPercentagesAndCompletionFollowTheData()
+	{
+		BootWith("1:FINISHED:DONE,DONE", "2:DONE:DONE", "3:AVAILABLE:CAN_ACTIVE");
+		Assert.Equal(new Dictionary<int, int> { { 1, 3 }, { 2, 5 } }, Eqm.AreaLastQuest);
+		Assert.Equal(new Dictionary<int, int> { { 1, 3 }, { 2, 5 } }, Eqm.EpisodeLastQuest);
+		Assert.Equal((1, 1, 60), (Eqm.ActiveAreaId, Eqm.ActiveEpisodeId, Eqm.EpisodeCompletePercentage));
+		Assert.Equal("episode_image_1", Eqm.ActiveEpisodeImage.name);
+		Assert.Empty(Eqm.CompletedAreas);
+		Eqm.AcceptQuest(Quest(2));
+		Assert.Equal(100, Eqm.EpisodeCompletePercentage);
+		int area = 0, episode = 0;
+		Eqm.OnAreaComplete += (id, q) => area = id * 10 + q.Id;
+		Eqm.OnEpisodeComplete += (id, q) => episode = id;
+		Eqm.CompleteTask(Task(301));
+		Assert.Equal((13, 0, 0), (area, episode, Eqm.EpisodeCompletePercentage));
+
+		BootWith("1:FINISHED:DONE,DONE", "2:FINISHED:DONE", "3:FINISHED:DONE", "4:AVAILABLE:CAN_ACTIVE");
+		Assert.Equal((1, 1), (Eqm.CompletedAreas.Single(), Eqm.CompletedEpisodes.Single()));
+		Assert.Equal((2, 2, 0), (Eqm.ActiveAreaId, Eqm.ActiveEpisodeId, Eqm.EpisodeCompletePercentage));
+		Assert.Equal("episode_image_2", Eqm.ActiveEpisodeImage.name);
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Eqm.GetBackTraceQuests(5));
+		Assert.Equal(new[] { "DayEnds", "NewPlace" }, Eqm.GetBackTraceCutScenes(4).Skip(7));
+	}
+
+	[Fact]
+	public void CompletedScenesStopAtTheFirstTaskNotDone()
+	{
+		BootWith("1:AVAILABLE:DONE,CAN_ACTIVE");
+		Assert.Equal(new[] { "Intro", "ChefCooks", "WaiterArrives" }, Eqm.GetCompletedCutSceneList());
+
+		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:COUNTDOWN");
+		var first = new[] { "Intro", "ChefCooks", "WaiterArrives", "FirstDish", "SofaOrder", "SofaOnTheWay" };
+		Assert.Equal(first, Eqm.GetCompletedCutSceneList());
+		Eqm.RefreshTimedTaskStatus(Task(201));
+		Assert.Equal(TaskState.COUNTDOWNDONE, Task(201).State);
+		Assert.Equal(first.Append("SofaArrived"), Eqm.GetCompletedCutSceneList());
+	}
+
+	[Fact]
+	public void TimeUpSceneWaitsForTheRunningCutsceneOrTheOpenPopup()
+	{
+		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:CAN_ACTIVE");
+		Assert.Equal(60f, ((PayXStarWaitYMinute)Task(201).taskBase).duration);
+		bool started = false;
+		int timeUp = 0;
+		Eqm.OnTimedTaskComplete += id => timeUp = id;
+		Eqm.StartQuestTimer(Task(201), () => started = true);
+		Assert.Equal((TaskState.COUNTDOWN, "SofaOnTheWay", false), (Task(201).State, Current, started));
+		Assert.True(Eqm.IsAnyTimedTaskRunning());
+		Assert.Equal(Timestamp.GetServerDateTime().AddSeconds(60), Eqm.GetCountdownFinishTimeOfTask(Task(201)));
+		Engine.Tick(1.2f);
+		Assert.True(started);
+		Engine.Tick(57.5f);
+		CutsceneManager.Instance.PlayCutsceneByName("DayEnds");
+		Engine.Tick(1.5f);
+		Assert.Equal((201, "DayEnds"), (timeUp, Current));
+		Assert.False(Eqm.IsAnyTimedTaskRunning());
+		Engine.Tick(1.2f);
+		Assert.Equal("SofaArrived", Current);
+		Engine.Tick(2f);
+
+		var popups = Scene.Context.Container.Resolve<PopupManager>();
+		var popup = popups.Show("ConnectionFailPopup");
+		Eqm.StartQuestTimer(Task(201), () => { });
+		Engine.Tick(61f);
+		Assert.Null(Current);
+		popups.Hide(popup.GetComponent<BasePopup>());
+		Engine.Tick(0.1f);
+		Assert.Equal("SofaArrived", Current);
+		Assert.False(popups.IsAnyPopupOpen());
 	}
 }

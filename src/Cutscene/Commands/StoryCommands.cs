@@ -6,15 +6,21 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 
-/// <summary>Opens the tasks popup on its tasks tab and completes when it closes.</summary>
+/// <summary>Puts the newest new quest's introduction on screen (it leaves by itself) and completes.</summary>
 public class NewTaskIntroduce : CutsceneCommand
 {
     [Inject] PopupManager popupManager;
+    [Inject] ExtendedQuestManager extendedQuestManager;
+    [Inject] com.calnero.sounds.SoundManager soundManager;
 
     public override void Start()
     {
         base.Start();
-        popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", "TasksTab") { Callback = Complete });
+        var quests = extendedQuestManager.GetActiveQuests(com.calnero.quests.QuestStateType.Inactive);
+        if (quests.Count > 0)
+            UnityEngine.Object.Instantiate(Resources.Load<TaskIntroduceItem>("Prefabs/UI/TaskIntroduceItem"), popupManager.DefaultCanvas, false)
+                .Init(quests[quests.Count - 1], soundManager);
+        Complete();
     }
 }
 

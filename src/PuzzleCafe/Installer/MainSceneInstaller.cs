@@ -92,11 +92,12 @@ namespace PuzzleCafe.Installer
         }
     }
 
-    /// <summary>For the editor scene's context: binds the managers of MainSceneInstaller.BindManagers.</summary>
+    /// <summary>For the editor scene's context: binds the managers of MainSceneInstaller.BindManagers and creates the editor's start.</summary>
     public class EditorSceneManagersInstaller : MonoInstaller<EditorSceneManagersInstaller>
     {
         public override void InstallBindings()
         {
+            new GameObject("CutsceneEditor").AddComponent<CutsceneEditorStart>();
             MainSceneInstaller.BindManagers(Container);
         }
     }
