@@ -3,7 +3,6 @@ namespace Tutorial { internal static class UsingOnly { } }
 namespace CityComponent.Ingredient { internal static class UsingOnly { } }
 namespace FSM.States { internal static class UsingOnly { } }
 namespace SimpleSpielLibrary.Utils { internal static class UsingOnly { } }
-namespace DG.TweeningExtensions { internal static class UsingOnly { } }
 namespace DG.TweeningExtensions.Containers { internal static class UsingOnly { } }
 namespace Enums { internal static class UsingOnly { } }
 namespace CoreExtensions { internal static class UsingOnly { } }
@@ -11,7 +10,6 @@ namespace Leopotam.Ecs { internal static class UsingOnly { } }
 namespace FluxCore.Collections { internal static class UsingOnly { } }
 namespace AdvancedStateMachine { internal static class UsingOnly { } }
 namespace com.calnero.core.extensions { internal static class UsingOnly { } }
-namespace com.calnero.core.assetloader { internal static class UsingOnly { } }
 namespace com.calnero.core.assetloader.xsl { internal static class UsingOnly { } }
 namespace com.calnero.core.localization { internal static class UsingOnly { } }
 namespace com.calnero.core.localstorage { internal static class UsingOnly { } }

@@ -14,11 +14,6 @@ public class CutsceneCommandData
         return paramDict != null && paramDict.TryGetValue(key, out value) ? value : null;
     }
 
-    public bool HasParam(string key)
-    {
-        return paramDict != null && paramDict.ContainsKey(key);
-    }
-
     public string AddParam(string key, string value)
     {
         if (paramDict == null) paramDict = new Dictionary<string, string>();

@@ -82,5 +82,4 @@ public class MapItemSkinController : MapItemIndexedVisualController
 
 public class MapItemRepairController : MapItemIndexedVisualController
 {
-    public int ActiveRepairIndex { get { return activeIndex; } }
 }

@@ -14,7 +14,6 @@ namespace Match3
         private List<LevelInfo> _levels;
 
         public int LoadedLevel { get; private set; }
-        public LevelType LoadedType { get; private set; }
 
         public LevelInfo GetLevel(int levelNo)
         {
@@ -29,7 +28,6 @@ namespace Match3
         public void LoadLevel(int levelNo, LevelType type)
         {
             LoadedLevel = levelNo;
-            LoadedType = type;
             var info = GetLevel(levelNo);
             BoardManager.Instance.SetBoardCount(info != null ? info.boardCount : 1);
             Debug.Log("[Match3] level " + levelNo + " (" + type + ") loaded");

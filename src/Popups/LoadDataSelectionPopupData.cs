@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FluxCore.DataGenerator;
-using UnityEngine;
 
 public enum SelectionPopUpTypes
 {
@@ -17,8 +16,8 @@ public class LoadDataSelectionPopupData : PopupData
     public Dictionary<string, SerializableData> dataRemote;
     public Action<bool> chooseFunction;
 
-    public LoadDataSelectionPopupData(string name, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote, Action<bool> chooseFunction, Action callback = null, Transform parent = null, List<object> quickParameters = null)
-        : base(name, callback, parent, quickParameters)
+    public LoadDataSelectionPopupData(string name, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote, Action<bool> chooseFunction)
+        : base(name)
     {
         this.dataLocal = dataLocal;
         this.dataRemote = dataRemote;

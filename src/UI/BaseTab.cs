@@ -3,15 +3,10 @@ using UnityEngine;
 /// <summary>One tab of a tabbed popup; the popup switches tabs and passes interaction on.</summary>
 public class BaseTab : MonoBehaviour
 {
-    public bool Interactable { get; private set; } = true;
-
     public virtual void OnOpenedByTabClick()
     {
         Debug.Log("Tab opened: " + GetType().Name);
     }
 
-    public virtual void SetInteraction(bool value)
-    {
-        Interactable = value;
-    }
+    public virtual void SetInteraction(bool value) { }
 }

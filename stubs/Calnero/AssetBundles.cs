@@ -14,23 +14,12 @@ namespace Calnero.AssetBundles.ConditionalLoader
         public string AssetResolutionSuffix;
     }
 
-    public class DownloadInfo
-    {
-        public string BundleName;
-    }
+    public class DownloadInfo { }
 
     public interface IDownloadConfirm { }
 
     /// <summary>Confirms every download (nothing is downloaded here).</summary>
-    public class DownloadConfirmAlways : IDownloadConfirm
-    {
-        public readonly DownloadInfo Info;
-
-        public DownloadConfirmAlways(DownloadInfo info)
-        {
-            Info = info;
-        }
-    }
+    public class DownloadConfirmAlways : IDownloadConfirm { }
 
     public class DownloadConfirmFactory : Factory<DownloadInfo, IDownloadConfirm> { }
 

@@ -11,11 +11,9 @@ namespace DG.Tweening
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
 
 		public static Sequence Append(this Sequence s, Tween t) { s.Add(s.duration, t); return s; }
-		public static Sequence Join(this Sequence s, Tween t) { s.Add(s.lastStart, t); return s; }
 		public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.Add(atPosition, t); return s; }
 		public static Sequence AppendInterval(this Sequence s, float interval) { s.duration += interval; return s; }
 		public static Sequence PrependInterval(this Sequence s, float interval) { s.Shift(interval); return s; }
-		public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.Add(s.duration, new CallbackTween(callback)); return s; }
 	}
 
 	public static class ShortcutExtensions

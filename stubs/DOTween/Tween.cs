@@ -6,8 +6,6 @@ using UnityEngine;
 namespace DG.Tweening
 {
 	public delegate void TweenCallback();
-	public delegate T DOGetter<out T>();
-	public delegate void DOSetter<in T>(T pNewValue);
 
 	public enum Ease
 	{
@@ -23,16 +21,6 @@ namespace DG.Tweening
 		internal TweenCallback onComplete, onUpdate;
 		internal object target;
 		internal bool active = true, playing = true, backwards, completed, autoKill = true, inSequence;
-
-		public void Kill(bool complete = false)
-		{
-			if (!active) return;
-			if (complete) Goto(duration);
-			active = false;
-		}
-
-		public bool IsActive() => active;
-		public bool IsPlaying() => active && playing;
 
 		/// <summary>Moves to the given time (0..duration), firing OnUpdate and, on arrival, OnComplete.</summary>
 		internal void Goto(float time)
@@ -122,24 +110,15 @@ namespace DG.Tweening
 		}
 	}
 
-	/// <summary>A zero-length step of a sequence that calls back when reached.</summary>
-	internal sealed class CallbackTween : Tween
-	{
-		public CallbackTween(TweenCallback callback) { onComplete = callback; }
-		internal override void Apply(float time) { }
-	}
-
 	public sealed class Sequence : Tween
 	{
 		readonly List<KeyValuePair<float, Tween>> items = new List<KeyValuePair<float, Tween>>();
-		internal float lastStart;
 
 		internal Sequence() { ease = Ease.Linear; DOTween.Add(this); }
 
 		internal void Add(float at, Tween t)
 		{
 			t.inSequence = true;
-			lastStart = at;
 			items.Add(new KeyValuePair<float, Tween>(at, t));
 			duration = Mathf.Max(duration, at + t.duration);
 		}
@@ -169,13 +148,6 @@ namespace DG.Tweening
 		static DOTweenRunner runner;
 
 		public static Sequence Sequence() => new Sequence();
-
-		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-			=> new TweenerCore<float>(null, () => getter(), x => setter(x), endValue, duration, (a, b, t) => a + (b - a) * t);
-		public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-			=> new TweenerCore<Vector2>(null, () => getter(), x => setter(x), endValue, duration, (a, b, t) => a + (b - a) * t);
-		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-			=> new TweenerCore<Vector3>(null, () => getter(), x => setter(x), endValue, duration, (a, b, t) => a + (b - a) * t);
 
 		/// <summary>Registers a tween with the runner; after an engine reset the old runner is gone and the list starts fresh.</summary>
 		internal static void Add(Tween t)

@@ -13,20 +13,6 @@ namespace RSG
 		IPromise Then(Func<IPromise> onResolved);
 		IPromise Then(Action onResolved, Action<Exception> onRejected);
 		IPromise Catch(Action<Exception> onRejected);
-		void Done();
-		void Done(Action onResolved);
-	}
-
-	public interface IPendingPromise
-	{
-		void Resolve();
-		void Reject(Exception ex);
-	}
-
-	public class ExceptionEventArgs : EventArgs
-	{
-		public ExceptionEventArgs(Exception exception) { Exception = exception; }
-		public Exception Exception { get; private set; }
 	}
 
 	public class PromiseStateException : Exception
@@ -34,23 +20,13 @@ namespace RSG
 		public PromiseStateException(string message) : base(message) { }
 	}
 
-	public class Promise : IPromise, IPendingPromise
+	public class Promise : IPromise
 	{
-		/// <summary>Raised for a rejection that reaches Done(); it is also logged as an error.</summary>
-		public static event EventHandler<ExceptionEventArgs> UnhandledException;
-
 		public PromiseState CurState { get; private set; }
 		Exception rejection;
 		List<Action> resolveHandlers = new List<Action>();
 		List<Action<Exception>> rejectHandlers = new List<Action<Exception>>();
 
-		public Promise() { }
-
-		public Promise(Action<Action, Action<Exception>> resolver)
-		{
-			try { resolver(Resolve, Reject); }
-			catch (Exception ex) { Reject(ex); }
-		}
 
 		void Subscribe(Action onResolved, Action<Exception> onRejected)
 		{
@@ -114,21 +90,11 @@ namespace RSG
 			return result;
 		}
 
-		public void Done() => Subscribe(() => { }, ex => PropagateUnhandledException(this, ex));
-
-		public void Done(Action onResolved) => Then(onResolved).Catch(ex => PropagateUnhandledException(this, ex));
-
 		static void Settle(Promise result, Action action)
 		{
 			try { action?.Invoke(); }
 			catch (Exception ex) { result.Reject(ex); return; }
 			result.Resolve();
-		}
-
-		internal static void PropagateUnhandledException(object sender, Exception ex)
-		{
-			UnhandledException?.Invoke(sender, new ExceptionEventArgs(ex));
-			UnityEngine.Debug.LogError("Unhandled promise rejection: " + ex);
 		}
 
 		public static IPromise Resolved()
@@ -144,8 +110,6 @@ namespace RSG
 			p.Reject(ex);
 			return p;
 		}
-
-		public static IPromise All(params IPromise[] promises) => All((IEnumerable<IPromise>)promises);
 
 		/// <summary>Resolves when every promise has resolved; rejects with the first rejection.</summary>
 		public static IPromise All(IEnumerable<IPromise> promises)

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f, fieldOfView = 60f;
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main => Engine.FindAll(typeof(Camera), false).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         /// <summary>A ray from the camera position offset by the screen point, along +z.</summary>
@@ -16,21 +15,19 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity);
         /// <summary>The nearest active, enabled collider whose bounds the ray crosses.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default;
             float best = float.MaxValue;
             foreach (Collider c in Engine.FindAll(typeof(Collider), false))
             {
-                if (!c.enabled || !c.gameObject.activeInHierarchy || !c.bounds.IntersectRay(ray, out var d) || d > maxDistance || d >= best) continue;
+                if (!c.enabled || !c.gameObject.activeInHierarchy || !c.bounds.IntersectRay(ray, out var d) || d >= best) continue;
                 best = d;
-                hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity) => Raycast(ray, out _, maxDistance);
     }
 
     public class Collider : Component
@@ -57,14 +54,10 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-    }
+    public class Renderer : Component { }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -145,7 +138,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool interactable = true;
     }
 }

@@ -16,9 +16,9 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_Roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, double due)> s_Pending = new List<(Object, double)>();
-        internal static double s_Time, s_Unscaled;
-        internal static float s_DeltaTime, s_UnscaledDelta, s_TimeScale = 1f, s_FixedDelta = FixedStep;
+        static readonly List<Object> s_Pending = new List<Object>();
+        internal static double s_Time;
+        internal static float s_DeltaTime;
         internal static int s_Frame;
 
         /// <summary>Runs frames of FixedStep until that much time has passed.</summary>
@@ -32,10 +32,8 @@ namespace UnityEngine
         public static void Frame()
         {
             s_Frame++;
-            s_UnscaledDelta = FixedStep;
-            s_DeltaTime = FixedStep * s_TimeScale;
+            s_DeltaTime = FixedStep;
             s_Time += s_DeltaTime;
-            s_Unscaled += FixedStep;
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
             var list = s_Behaviours.ToArray();
             foreach (var b in list)
@@ -44,7 +42,7 @@ namespace UnityEngine
                     b.m_Started = true;
                     if (Call(b, "Start") is IEnumerator e && b.gameObject.IsLive) b.StartCoroutine(e);
                 }
-            if (s_TimeScale > 0) Run(list, "FixedUpdate");
+            Run(list, "FixedUpdate");
             Run(list, "Update");
             s_Coroutines.RemoveAll(c => c.m_Done);
             foreach (var c in s_Coroutines.ToArray())
@@ -56,8 +54,9 @@ namespace UnityEngine
             }
             Animator.UpdateAll(s_DeltaTime);
             Run(list, "LateUpdate");
-            foreach (var p in s_Pending.ToArray())
-                if (p.due <= s_Time + 1e-6) { s_Pending.Remove(p); DestroyNow(p.obj); }
+            var pending = s_Pending.ToArray();
+            s_Pending.Clear();
+            foreach (var p in pending) DestroyNow(p);
             Input.EndFrame();
         }
 
@@ -71,7 +70,7 @@ namespace UnityEngine
         {
             foreach (var r in s_Roots.ToArray()) DestroyNow(r);
             s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Pending.Clear(); Animator.s_All.Clear();
-            s_Time = s_Unscaled = 0; s_DeltaTime = s_UnscaledDelta = 0; s_Frame = 0; s_TimeScale = 1f; s_FixedDelta = FixedStep;
+            s_Time = 0; s_DeltaTime = 0; s_Frame = 0;
             QuitRequested = false;
             PlayerPrefs.Unload(); Input.Reset(); Screen.Reset(); Random.Reset(); Resources.ClearCache();
             UnityEngine.EventSystems.EventSystem.Reset();
@@ -129,10 +128,10 @@ namespace UnityEngine
                 if (ch.m_Parent == g.m_Transform) Propagate(ch.gameObject, now, false);
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
             if (obj is null || obj.m_Destroyed) return;
-            s_Pending.Add((obj, s_Time + t));
+            s_Pending.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -263,12 +262,8 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.s_Time;
         public static float deltaTime => Engine.s_DeltaTime;
-        public static float unscaledTime => (float)Engine.s_Unscaled;
-        public static float unscaledDeltaTime => Engine.s_UnscaledDelta;
-        public static float realtimeSinceStartup => (float)Engine.s_Unscaled;
-        public static float fixedDeltaTime { get => Engine.s_FixedDelta; set => Engine.s_FixedDelta = value; }
-        public static float timeScale { get => Engine.s_TimeScale; set => Engine.s_TimeScale = Math.Max(0f, value); }
-        public static int frameCount => Engine.s_Frame;
+        public static float realtimeSinceStartup => (float)Engine.s_Time;
+        public static float fixedDeltaTime => Engine.FixedStep;
     }
 
     public class YieldInstruction { }
@@ -276,13 +271,12 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Func<bool> m_Wait;
         internal int m_Frame;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_Owner = owner; m_Routine = routine; m_Stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_Owner = owner; m_Stack.Push(routine); }
 
         /// <summary>Runs the routine up to its next wait; nested enumerators run in place.</summary>
         internal void Step()

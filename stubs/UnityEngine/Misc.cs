@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's SpriteAtlas, scenes, navigation status and assertions (plain headless replacement).
-using System;
+// Stand-in for the Unity engine's SpriteAtlas, scenes, navigation status and the assertions namespace (plain headless replacement).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,7 +16,7 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum NavMeshPathStatus { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -34,12 +33,5 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace UnityEngine.Assertions
-{
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException("Assertion failed. Value was False", message); }
-        public static void IsNotNull(object value, string message = null) { if (value == null || value is Object o && o == null) throw new AssertionException("Assertion failed. Value was Null", message); }
-    }
-    public class AssertionException : Exception { public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { } }
-}
+// Named only in a `using` line: an internal marker keeps the namespace visible to other assemblies.
+namespace UnityEngine.Assertions { internal static class UsingOnly { } }

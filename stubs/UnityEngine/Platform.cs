@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
@@ -35,11 +35,8 @@ namespace UnityEngine
     {
         static bool s_InHandler;
         public static void Log(object message) => Emit(LogType.Log, message);
-        public static void Log(object message, Object context) => Emit(LogType.Log, message);
         public static void LogWarning(object message) => Emit(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Emit(LogType.Warning, message);
         public static void LogError(object message) => Emit(LogType.Error, message);
-        public static void LogError(object message, Object context) => Emit(LogType.Error, message);
         public static void LogFormat(string format, params object[] args) => Emit(LogType.Log, string.Format(format, args));
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception e, Object context) =>
@@ -78,7 +75,7 @@ namespace UnityEngine
                 s_Values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-                        s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : p.Value.Type == JTokenType.Float ? (float)p.Value : (object)(string)p.Value;
+                        s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : (object)(string)p.Value;
                 return s_Values;
             }
         }
@@ -87,74 +84,62 @@ namespace UnityEngine
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             var o = new JObject();
-            foreach (var kv in Values) o[kv.Key] = kv.Value is float f ? new JValue((double)f) : JToken.FromObject(kv.Value);
+            foreach (var kv in Values) o[kv.Key] = JToken.FromObject(kv.Value);
             File.WriteAllText(FilePath, o.ToString());
         }
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Pointer and touch state as set by the host between frames.</summary>
     public static class Input
     {
-        static readonly bool[] s_Held = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
+        static readonly bool[] s_Held = new bool[3], s_Up = new bool[3];
         static Touch[] s_Touches = new Touch[0];
         public static Vector3 mousePosition { get; set; }
         public static void SetMouseButton(int button, bool down)
         {
             if (s_Held[button] == down) return;
             s_Held[button] = down;
-            if (down) s_Down[button] = true; else s_Up[button] = true;
+            if (!down) s_Up[button] = true;
         }
         public static bool GetMouseButton(int button) => s_Held[button];
-        public static bool GetMouseButtonDown(int button) => s_Down[button];
         public static bool GetMouseButtonUp(int button) => s_Up[button];
         public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static int touchCount => s_Touches.Length;
-        internal static void EndFrame() { Array.Clear(s_Down, 0, 3); Array.Clear(s_Up, 0, 3); }
+        internal static void EndFrame() => Array.Clear(s_Up, 0, 3);
         internal static void Reset() { EndFrame(); Array.Clear(s_Held, 0, 3); s_Touches = new Touch[0]; mousePosition = Vector3.zero; }
     }
 
     public struct Resolution
     {
-        public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
     /// <summary>Screen values set by the host (defaults: a 1080x1920 phone at 320 dpi).</summary>
     public static class Screen
     {
-        public static int width { get; set; }
-        public static int height { get; set; }
         public static float dpi { get; set; }
         public static Resolution currentResolution { get; set; }
         static Screen() => Reset();
         internal static void Reset()
         {
-            width = 1080; height = 1920; dpi = 320;
-            currentResolution = new Resolution { width = 1080, height = 1920, refreshRate = 60 };
+            dpi = 320;
+            currentResolution = new Resolution { height = 1920 };
         }
     }
 }

@@ -23,11 +23,6 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
             return Serializer.Read(JToken.Parse(json), type, null, null, null);
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json) || objectToOverwrite == null) return;
-            Serializer.Populate(objectToOverwrite, JObject.Parse(json), null);
-        }
     }
 
     /// <summary>The engine's rules: public or [SerializeField] instance fields, nested [Serializable] classes, lists, arrays, enums; also dictionaries.</summary>

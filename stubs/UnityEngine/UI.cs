@@ -1,19 +1,13 @@
 // Stand-in for the Unity engine's UnityEngine.UI controls (plain headless replacement: values and events, no drawing).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class Graphic : UIBehaviour
-    {
-        [SerializeField] Color m_Color = Color.white;
-        public virtual Color color { get => m_Color; set => m_Color = value; }
-        public RectTransform rectTransform => transform as RectTransform;
-    }
+    public class Graphic : UIBehaviour { }
 
     public class MaskableGraphic : Graphic { }
 
@@ -26,9 +20,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -54,12 +46,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (CanAct) m_OnClick.Invoke();
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
+        public virtual void OnPointerClick(PointerEventData eventData) { if (CanAct) m_OnClick.Invoke(); }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -67,31 +55,34 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-        void Set(bool value, bool notify)
+        public bool isOn
         {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            if (notify) onValueChanged.Invoke(value);
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
         }
         public virtual void OnPointerClick(PointerEventData eventData) { if (CanAct) isOn = !isOn; }
     }
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public string text { get => m_Text; set => Set(value, true); }
-        void Set(string value, bool notify)
+        public string text
         {
-            value ??= "";
-            if (m_Text == value) return;
-            m_Text = value;
-            if (notify) onValueChanged.Invoke(value);
+            get => m_Text;
+            set
+            {
+                value ??= "";
+                if (m_Text == value) return;
+                m_Text = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 
@@ -101,13 +92,7 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] string m_Text;
-            [SerializeField] Sprite m_Image;
-            public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
@@ -115,7 +100,7 @@ namespace UnityEngine.UI
         [SerializeField] int m_Value;
         public Text captionText;
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
+        public List<OptionData> options => m_Options;
         public int value { get => m_Value; set => Set(value, true); }
         void Set(int v, bool notify)
         {
@@ -126,7 +111,6 @@ namespace UnityEngine.UI
         }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) => AddOptions(options.Select(s => new OptionData(s)).ToList());
         public void RefreshShownValue()
         {
             if (captionText != null) captionText.text = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)].text ?? "" : "";
@@ -138,8 +122,6 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
         public float value { get => m_Value; set => Set(value, true); }
         void Set(float v, bool notify)
         {
@@ -150,32 +132,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Scroll position kept as normalized values; setting one moves the content by the hidden length.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public RectTransform content, viewport;
-        public bool vertical = true, horizontal = true;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        [SerializeField] Vector2 m_Normalized = new Vector2(0, 1);
-        public Vector2 normalizedPosition
-        {
-            get => m_Normalized;
-            set
-            {
-                if (m_Normalized == value) return;
-                m_Normalized = value;
-                if (content != null)
-                {
-                    var view = (viewport != null ? viewport : transform as RectTransform).rect.size;
-                    var hidden = content.rect.size - view;
-                    content.anchoredPosition = new Vector2(-Mathf.Max(0, hidden.x) * value.x, Mathf.Max(0, hidden.y) * (1 - value.y));
-                }
-                onValueChanged.Invoke(value);
-            }
-        }
-        public float horizontalNormalizedPosition { get => m_Normalized.x; set => normalizedPosition = new Vector2(value, m_Normalized.y); }
-        public float verticalNormalizedPosition { get => m_Normalized.y; set => normalizedPosition = new Vector2(m_Normalized.x, value); }
+        public RectTransform content;
+        public bool vertical = true;
     }
 }

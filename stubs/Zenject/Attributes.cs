@@ -7,7 +7,6 @@ namespace Zenject
 	public class InjectAttribute : Attribute
 	{
 		public bool Optional { get; set; }
-		public object Id { get; set; }
 	}
 
 	public interface IInitializable
@@ -17,9 +16,8 @@ namespace Zenject
 
 	public class InjectContext
 	{
-		public InjectContext(DiContainer container, Type memberType) { Container = container; MemberType = memberType; }
+		public InjectContext(DiContainer container) { Container = container; }
 		public DiContainer Container { get; private set; }
-		public Type MemberType { get; private set; }
 	}
 
 	public class ZenjectException : Exception

@@ -85,7 +85,7 @@ namespace Zenject
 					result = b.Instance; keep(result); InjectOnce(result);
 					break;
 				case BindKind.Method:
-					result = b.Method(new InjectContext(this, b.Contracts[0])); keep(result);
+					result = b.Method(new InjectContext(this)); keep(result);
 					break;
 				case BindKind.Hierarchy:
 					result = Object.FindObjectOfType(b.Concrete, true);
@@ -200,9 +200,6 @@ namespace Zenject
 			if (wasActive) clone.SetActive(true);
 			return clone;
 		}
-
-		public T InstantiatePrefabForComponent<T>(Object prefab, Transform parent = null)
-			=> InstantiatePrefab(prefab, parent).GetComponentsInChildren<T>(true).FirstOrDefault();
 
 		internal void ResolveRoots()
 		{

@@ -13,10 +13,7 @@ namespace Zenject
 		protected object CreateInternal(params object[] args) => container.Instantiate(concrete, args);
 	}
 
-	public class Factory<TValue> : FactoryBase
-	{
-		public TValue Create() => (TValue)CreateInternal();
-	}
+	public class Factory<TValue> : FactoryBase { }
 
 	public class Factory<TParam1, TValue> : FactoryBase
 	{
@@ -28,7 +25,6 @@ namespace Zenject
 		readonly List<Action<TParam1>> listeners = new List<Action<TParam1>>();
 
 		public void Listen(Action<TParam1> listener) => listeners.Add(listener);
-		public void Unlisten(Action<TParam1> listener) => listeners.Remove(listener);
 
 		public void Fire(TParam1 p1)
 		{
@@ -41,7 +37,6 @@ namespace Zenject
 		readonly List<Action<TParam1, TParam2>> listeners = new List<Action<TParam1, TParam2>>();
 
 		public void Listen(Action<TParam1, TParam2> listener) => listeners.Add(listener);
-		public void Unlisten(Action<TParam1, TParam2> listener) => listeners.Remove(listener);
 
 		public void Fire(TParam1 p1, TParam2 p2)
 		{

@@ -11,10 +11,7 @@ namespace Zenject
 		public abstract void InstallBindings();
 	}
 
-	public abstract class Installer<TDerived> : Installer where TDerived : Installer<TDerived>
-	{
-		public static void Install(DiContainer container) => container.Install<TDerived>();
-	}
+	public abstract class Installer<TDerived> : Installer where TDerived : Installer<TDerived> { }
 
 	public class MonoInstaller : MonoBehaviour
 	{
