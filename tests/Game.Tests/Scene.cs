@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using PuzzleCafe.Installer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,7 +8,7 @@ using Zenject;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Boots a scene on a clean engine with a fresh player folder, as the example does.</summary>
+/// <summary>Boots a scene through the example's start on a clean engine with a fresh player folder.</summary>
 public static class Scene
 {
 	public static SceneContext Context;
@@ -18,19 +17,7 @@ public static class Scene
 	{
 		Engine.Reset();
 		Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory("game").FullName;
-		var go = new GameObject("SceneContext");
-		Context = go.AddComponent<SceneContext>();
-		var bundles = go.AddComponent<AssetBundleInstaller>();
-		bundles.BundleSettings = new Calnero.AssetBundles.ConditionalLoader.AssetBundleManagerSettings();
-		Context.Installers.Add(bundles);
-		if (scene == "editor")
-		{
-			Context.Installers.Add(go.AddComponent<EditorSceneManagersInstaller>());
-			Context.Installers.Add(go.AddComponent<CutsceneEditorSceneInstaller>());
-		}
-		else
-			Context.Installers.Add(go.AddComponent<MainSceneInstaller>());
-		Context.Run();
+		Context = Program.Boot(scene);
 		return Context.Container;
 	}
 
