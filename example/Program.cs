@@ -29,6 +29,7 @@ public static class Program
 			try { Run(line); }
 			catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).Message); }
 		}
+		Engine.Quit();
 		return 0;
 	}
 

@@ -30,9 +30,10 @@ public sealed class FoodManager : BaseManager<FoodManager>
     private const string FoodAtlasPath = "Atlases/FoodAtlas";
 
     /// <summary>
-    /// Kept in unlock order until the weights are calculated, which sorts the list.
+    /// Kept in unlock order.
     /// </summary>
     private List<FoodInfo> _taskUnlockedFoods = new List<FoodInfo>();
+    private List<FoodInfo> _foodsByCumulativeWeight = new List<FoodInfo>();
     private int _cumulativeFoodWeight;
 
     #region BaseManager
@@ -100,8 +101,9 @@ public sealed class FoodManager : BaseManager<FoodManager>
             _taskUnlockedFoods[i].CumulativeWeight = _cumulativeFoodWeight;
         }
         
-        // CumulativeWeight en büyüğü, sonuncu olarak ayarlanıyor
-        _taskUnlockedFoods.Sort(FoodInfo.CumulativeWeightAscending);
+        // The random pick walks a copy sorted so that the largest CumulativeWeight comes last.
+        _foodsByCumulativeWeight = new List<FoodInfo>(_taskUnlockedFoods);
+        _foodsByCumulativeWeight.Sort(FoodInfo.CumulativeWeightAscending);
     }
 
     [ContextMenu("GetRandomUnlockedFood")]
@@ -113,11 +115,11 @@ public sealed class FoodManager : BaseManager<FoodManager>
         {
             var random = Random.Range(1, _cumulativeFoodWeight);
 
-            for(int i = 0; i < _taskUnlockedFoods.Count;i++)
+            for(int i = 0; i < _foodsByCumulativeWeight.Count;i++)
             {
-                if(random <= _taskUnlockedFoods[i].CumulativeWeight)
+                if(random <= _foodsByCumulativeWeight[i].CumulativeWeight)
                 {
-                    return _taskUnlockedFoods[i];
+                    return _foodsByCumulativeWeight[i];
                 }
             }
 

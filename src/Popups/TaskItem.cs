@@ -6,7 +6,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>One quest in the tasks tab, showing its current task; a counting-down task opens the timed task popup.</summary>
+/// <summary>One quest in the tasks tab, showing its current task; a click does that task.</summary>
 public class TaskItem : MonoBehaviour
 {
     [SerializeField] private LocalizedLabelUI DescriptionLabel;
@@ -43,13 +43,21 @@ public class TaskItem : MonoBehaviour
         Button.onClick.AddListener(OnClick);
     }
 
+    /// <summary>Does the current task: a timed task starts its timer, a counting-down one opens the timed task popup, any other is completed.</summary>
     private void OnClick()
     {
         var task = CurrentTask;
-        if (task == null || task.State != TaskState.COUNTDOWN) return;
+        if (task == null || task.IsCompleted()) return;
+        var questManager = FluxCore.SingletonComponent<ExtendedQuestManager>.Instance;
+        questManager.RefreshTimedTaskStatus(task);
         var popupManager = _tasksPopup.PopupManager;
         _tasksPopup.Close();
-        popupManager.Show<TimedTaskPopup>().Init(task, true);
+        if (task.State == TaskState.COUNTDOWN)
+            popupManager.Show<TimedTaskPopup>().Init(task, true);
+        else if (task.taskBase is PayXStarWaitYMinute && task.State != TaskState.COUNTDOWNDONE)
+            questManager.StartQuestTimer(task, () => popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", "TasksTab")));
+        else
+            questManager.CompleteTask(task);
     }
 
     public void PlayEnterAnimation()

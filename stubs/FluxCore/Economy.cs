@@ -1,5 +1,6 @@
 // Stand-in for the maker's FluxCore economy helpers: exchange and score kinds, lives, store link, server time.
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace FluxCore
@@ -25,7 +26,7 @@ namespace FluxCore
 
     public static class StoreHelper
     {
-        public const string StoreUrl = "market://details?id=com.calnero.puzzlecafe";
+        public const string StoreUrl = "market://details?id=com.example.game";
 
         public static void OpenStoreLink()
         {
@@ -33,14 +34,23 @@ namespace FluxCore
         }
     }
 
-    /// <summary>Server time follows the engine clock from a fixed start date.</summary>
+    /// <summary>Server time follows the engine clock from where the last run left it (saved on quit), from a fixed start date.</summary>
     public static class Timestamp
     {
         public static readonly DateTime StartDate = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        private const string SavedKey = "Timestamp.ServerSeconds";
+
+        private static double SavedSeconds => double.Parse(PlayerPrefs.GetString(SavedKey, "0"), CultureInfo.InvariantCulture);
 
         public static DateTime GetServerDateTime()
         {
-            return StartDate.AddSeconds(Time.time);
+            return StartDate.AddSeconds(SavedSeconds + Time.time);
+        }
+
+        /// <summary>Keeps the clock for the next run; the run ends after it.</summary>
+        public static void SaveForNextRun()
+        {
+            PlayerPrefs.SetString(SavedKey, (SavedSeconds + Time.time).ToString("R", CultureInfo.InvariantCulture));
         }
     }
 }

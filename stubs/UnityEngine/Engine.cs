@@ -65,6 +65,13 @@ namespace UnityEngine
             foreach (var b in list) if (b.m_Started && b.m_EnableCalled && !b.m_Destroyed) Call(b, method);
         }
 
+        /// <summary>Ends the run as the player leaves: OnApplicationQuit to every behaviour, then PlayerPrefs saved.</summary>
+        public static void Quit()
+        {
+            foreach (var b in s_Behaviours.ToArray()) if (!b.m_Destroyed) Call(b, "OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+
         /// <summary>Destroys the scene and clears the clock, PlayerPrefs in memory, Input, Screen and Random.</summary>
         public static void Reset()
         {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.calnero.core.assetloader.AssetLoaderService;
 using FluxCore;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace com.calnero.managers
@@ -57,7 +58,7 @@ namespace com.calnero.managers
 
     public class ActiveTimeEntry
     {
-        public GameObject owner;
+        public string ownerName;
         public string key;
         public DateTime beginDate;
         public double durationSeconds;
@@ -68,11 +69,14 @@ namespace com.calnero.managers
         void onTimeFinish(string subscribeKey, int callTimes = 1);
     }
 
-    /// <summary>Timer entries on the engine clock (server time), kept in memory.</summary>
+    /// <summary>Timer entries on the server clock, kept in PlayerPrefs under the owner's name; the clock is saved on quit.</summary>
     public class TimeManager : SingletonComponent<TimeManager>
     {
-        private readonly List<ActiveTimeEntry> _entries = new List<ActiveTimeEntry>();
+        private const string EntriesKey = "TimeManager.Entries";
+        private List<ActiveTimeEntry> _loaded;
         private readonly List<ISubscriber> _subscribers = new List<ISubscriber>();
+
+        private List<ActiveTimeEntry> Entries => _loaded ?? (_loaded = JsonConvert.DeserializeObject<List<ActiveTimeEntry>>(PlayerPrefs.GetString(EntriesKey, "[]")));
 
         public void AddDelegate(ISubscriber subscriber)
         {
@@ -87,13 +91,14 @@ namespace com.calnero.managers
 
         public void startTimeEntry(GameObject owner, string key, float seconds)
         {
-            _entries.RemoveAll(e => e.owner == owner && e.key == key);
-            _entries.Add(new ActiveTimeEntry { owner = owner, key = key, beginDate = Timestamp.GetServerDateTime(), durationSeconds = seconds });
+            Entries.RemoveAll(e => e.ownerName == owner.name && e.key == key);
+            Entries.Add(new ActiveTimeEntry { ownerName = owner.name, key = key, beginDate = Timestamp.GetServerDateTime(), durationSeconds = seconds });
+            Save();
         }
 
         public ActiveTimeEntry getActiveEntry(GameObject owner, string key)
         {
-            return _entries.Find(e => e.owner == owner && e.key == key);
+            return Entries.Find(e => e.ownerName == owner.name && e.key == key);
         }
 
         public bool activeEntryExists(GameObject owner, string key)
@@ -101,18 +106,30 @@ namespace com.calnero.managers
             return getActiveEntry(owner, key) != null;
         }
 
+        private void Save()
+        {
+            PlayerPrefs.SetString(EntriesKey, JsonConvert.SerializeObject(Entries));
+            PlayerPrefs.Save();
+        }
+
         private void Update()
         {
             DateTime now = Timestamp.GetServerDateTime();
-            List<ActiveTimeEntry> due = _entries.FindAll(e => e.beginDate.AddSeconds(e.durationSeconds) <= now);
+            List<ActiveTimeEntry> due = Entries.FindAll(e => e.beginDate.AddSeconds(e.durationSeconds) <= now);
             foreach (ActiveTimeEntry entry in due)
             {
-                _entries.Remove(entry);
+                Entries.Remove(entry);
+                Save();
                 Debug.Log("[TimeManager] time up: " + entry.key);
                 foreach (ISubscriber subscriber in _subscribers.ToArray())
                     if (subscriber is ITimeRegister register && !(subscriber is UnityEngine.Object o && o == null))
                         register.onTimeFinish(entry.key);
             }
+        }
+
+        private void OnApplicationQuit()
+        {
+            Timestamp.SaveForNextRun();
         }
     }
 }

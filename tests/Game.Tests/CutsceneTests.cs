@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FluxCore;
-using FluxCore.DataGenerator;
 using RSG;
 using UnityEngine;
 using Xunit;
@@ -17,9 +15,11 @@ public class CutsceneTests
 		var container = Scene.Boot();
 		var signals = new List<bool>();
 		container.Resolve<CutsceneSignal>().Listen(signals.Add);
-		var common = DataManager.Instance.GetFluxData<FluxCommonData>("Common");
-		common.Name = "Ali";
-		common.PetName = "Tom";
+		Engine.Tick(0.5f);
+		StoryTests.EnterName("");
+		Assert.True(Scene.Find("MainCanvas/PromtOverlay/OkButton").activeSelf);
+		StoryTests.EnterName("Ali");
+		StoryTests.EnterName("Tom");
 		Engine.Tick(1.5f);
 		Assert.Equal(new[] { true }, signals);
 		Assert.False(ItemInteractionManager.Instance.IsEnabled);
@@ -38,7 +38,7 @@ public class CutsceneTests
 	public void StepsCompleteThroughTheirOwnCallbacks()
 	{
 		var container = Scene.Boot();
-		Engine.Tick(6f);
+		EditorTests.PlayOutStory();
 		var camera = Scene.Find("MainCamera").GetComponent<IsometricCameraController>();
 		Manager.PlayCutsceneByName("WaiterArrives");
 		Engine.Tick(1f);
@@ -70,7 +70,7 @@ public class CutsceneTests
 	public void ManagerHoldsOneCutsceneAndQueuesTheNext()
 	{
 		var container = Scene.Boot();
-		Engine.Tick(6f);
+		EditorTests.PlayOutStory();
 		bool unknown = false, refused = false;
 		Manager.PlayCutsceneByName("Nope").Then(() => unknown = true);
 		Assert.True(unknown);

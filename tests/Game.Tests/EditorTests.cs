@@ -16,10 +16,12 @@ public class EditorTests
 	static T Panel<T>(string name) { return Scene.Find("CutsceneEditor/" + name).GetComponent<T>(); }
 	static InputField Field(string path) { return Scene.Find("CutsceneEditor/" + path).GetComponent<InputField>(); }
 
-	/// <summary>Ticks until the story's first cutscene has played.</summary>
+	/// <summary>Names the player and the pet, then ticks until the story's first cutscene has played.</summary>
 	internal static void PlayOutStory()
 	{
 		Engine.Tick(1.5f);
+		StoryTests.EnterName("Ada");
+		StoryTests.EnterName("Rex");
 		for (int i = 0; i < 900 && CutsceneManager.Instance.IsAnyCutsceneRunning(); i++) Engine.Frame();
 	}
 
@@ -100,7 +102,7 @@ public class EditorTests
 		var groups = c.Resolve<TaskCommandDataManager>();
 		var panel = Panel<GenericUnlockSetInfoUIController>("GenericUnlockSet");
 		panel.SetCommandData(new CutsceneCommandData { paramDict = new Dictionary<string, string> { { "TaskGroupId", "Pancakes" } } });
-		Assert.Equal(new[] { "Pancakes" }, panel.taskCommandGroup.options.Select(o => o.text));
+		Assert.Equal(new[] { "Pancakes", "Soup" }, panel.taskCommandGroup.options.Select(o => o.text));
 		Assert.Equal("Pancakes", panel.GetCommandData().GetParam("TaskGroupId"));
 
 		var added = new TaskCommandGroupData { name = "Unlocks" };

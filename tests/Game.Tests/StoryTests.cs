@@ -5,6 +5,7 @@ using com.calnero.core.objective;
 using com.calnero.quests;
 using FluxCore;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class StoryTests
@@ -30,20 +31,37 @@ public class StoryTests
 		Engine.Tick(0.3f);
 	}
 
+	static void Click(string path) => Scene.Find("MainCanvas/" + path).GetComponent<Button>().OnPointerClick(null);
+
+	internal static void EnterName(string name)
+	{
+		Scene.Find("MainCanvas/PromtOverlay/Input").GetComponent<InputField>().text = name;
+		Click("PromtOverlay/OkButton");
+	}
+
+	/// <summary>Opens the tasks popup as the player does and clicks the quest's task item.</summary>
+	static void DoTask(int quest)
+	{
+		Scene.Context.Container.Resolve<PopupManager>().Show("TasksPopup");
+		Engine.Tick(2f);
+		Click("TasksPopup(Clone)/TasksTab/TaskScroller/content/TaskItem" + quest);
+	}
+
 	[Fact]
 	public void NewPlayerPlaysTheStoryFromQuestToQuest()
 	{
 		Scene.Boot();
 		Engine.Tick(1.5f);
-		Assert.Equal(QuestStateType.AVAILABLE, Quest(1).QuestState);
-		Assert.Equal("Intro", Current);
+		Assert.Equal((QuestStateType.AVAILABLE, "Intro"), (Quest(1).QuestState, Current));
+		EnterName("Ada");
+		EnterName("Rex");
 		Engine.Tick(4.5f);
-		Eqm.CompleteTask(Task(101));
+		DoTask(1);
 		Assert.Equal("ChefCooks", Current);
 		Engine.Tick(3.2f);
 		Assert.Equal("WaiterArrives", Current);
 		Engine.Tick(5f);
-		Eqm.CompleteTask(Task(102));
+		DoTask(1);
 		Assert.Equal((QuestStateType.DONE, "FirstDish"), (Quest(1).QuestState, Current));
 		Assert.Null(Quest(2));
 		Engine.Tick(2f);
@@ -51,6 +69,43 @@ public class StoryTests
 		Scene.Boot(dataPath: Application.persistentDataPath);
 		Engine.Tick(0.3f);
 		Assert.Equal((TaskState.DONE, QuestStateType.AVAILABLE), (Task(102).State, Quest(2).QuestState));
+	}
+
+	[Fact]
+	public void TimedTaskCountsOnOverARestart()
+	{
+		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:CAN_ACTIVE");
+		DoTask(2);
+		Assert.Equal((TaskState.COUNTDOWN, "SofaOnTheWay"), (Task(201).State, Current));
+		Engine.Tick(1.2f);
+		Assert.NotNull(Scene.Find("MainCanvas/TasksPopup(Clone)"));
+		Engine.Tick(30f);
+		Engine.Quit();
+		Scene.Boot(dataPath: Application.persistentDataPath);
+		Engine.Tick(0.3f);
+		DoTask(2);
+		Engine.Tick(0.1f);
+		Assert.Equal("00:00:26", Scene.Find("MainCanvas/TimedTaskPopup(Clone)/TimeLeft").GetComponent<Text>().text);
+		Engine.Tick(28f);
+		Assert.Equal((TaskState.COUNTDOWN, "SofaArrived"), (Task(201).State, Current));
+		Engine.Tick(2f);
+		DoTask(2);
+		Assert.Equal((TaskState.DONE, QuestStateType.AVAILABLE), (Task(201).State, Quest(3).QuestState));
+	}
+
+	[Fact]
+	public void SoupUnlockLastsOverARestart()
+	{
+		BootWith("1:FINISHED:DONE,DONE", "2:FINISHED:DONE", "3:FINISHED:DONE", "4:AVAILABLE:CAN_ACTIVE");
+		var foods = Scene.Context.Container.Resolve<FoodManager>();
+		Assert.False(foods.IsUnlocked("2"));
+		DoTask(4);
+		Engine.Tick(1f);
+		Assert.Equal("SoupRecipe", Current);
+		Assert.True(foods.IsUnlocked("2"));
+		Scene.Boot(dataPath: Application.persistentDataPath);
+		Engine.Tick(0.3f);
+		Assert.True(Scene.Context.Container.Resolve<FoodManager>().IsUnlocked("2"));
 	}
 
 	[Fact]

@@ -52,7 +52,8 @@ public class TasksPopupTests
 	public void FoodUnlockFliesInThenClosesTheCookbook()
 	{
 		Boot("[{\"Id\":1,\"State\":\"ACCEPTED\"}]");
-		Play(typeof(StartFoodUnlockProcess), "FoodId", "2");
+		s_Done = false;
+		CutsceneManager.Instance.PlayCutsceneByName("SoupRecipe").Then(() => s_Done = true);
 		Engine.Tick(0.5f);
 		Assert.True(Get<FoodManager>().IsUnlocked("2"));
 		var content = Find(Popup + "/CookbookTab/ScrollRect/content").transform;
@@ -170,8 +171,9 @@ public class TasksPopupTests
 		foods.CalculateFoodWeights();
 		Assert.Equal(13000, foods.GetFood("1").CumulativeWeight);
 		Assert.Same(foods.GetFood("1"), foods.GetRandomUnlockedFood());
-		foreach (var id in new[] { "2", "3", "4" }) foods.AddTaskUnlockedFood(id);
+		foreach (var id in new[] { "2", "3", "4" }) { foods.AddTaskUnlockedFood(id); foods.CalculateFoodWeights(); }
 		foods.CalculateFoodWeights();
+		Assert.Equal(new[] { 1000, 3000, 5000, 13000 }, new[] { "1", "2", "3", "4" }.Select(id => foods.GetFood(id).Weight));
 		Assert.Equal(new[] { 22000, 21000, 18000, 13000 }, new[] { "1", "2", "3", "4" }.Select(id => foods.GetFood(id).CumulativeWeight));
 		UnityEngine.Random.InitState(7);
 		var counts = Enumerable.Range(0, 4000).GroupBy(_ => foods.GetRandomUnlockedFood().Id).ToDictionary(g => g.Key, g => g.Count());

@@ -24,24 +24,18 @@ public class NewTaskIntroduce : CutsceneCommand
     }
 }
 
-/// <summary>Unlocks a food and shows it flying into the cookbook; completes when the popup closes.</summary>
+/// <summary>Shows an unlocked food (a GenericUnlockSet before it unlocks it) flying into the cookbook; completes when the popup closes.</summary>
 public class StartFoodUnlockProcess : CutsceneCommand
 {
     public enum Params { FoodId }
 
     [Inject] PopupManager popupManager;
-    [Inject] FoodManager foodManager;
 
     public string foodId;
 
     public override void Start()
     {
         base.Start();
-        if (!foodManager.IsUnlocked(foodId))
-        {
-            foodManager.AddTaskUnlockedFood(foodId);
-            foodManager.CalculateFoodWeights();
-        }
         popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", "CookbookTab") { UnlockFood = foodId, Callback = Complete });
     }
 
