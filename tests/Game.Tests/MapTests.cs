@@ -26,20 +26,8 @@ public class MapTests
 	/// <summary>Boots the main scene with saved progress "quest:state:task states ..." (tasks 101, 102...).</summary>
 	static DiContainer Boot(string progress = null, string dir = null)
 	{
-		Engine.Reset();
-		Application.persistentDataPath = dir ??= Directory.CreateTempSubdirectory("game").FullName;
-		if (progress != null)
-		{
-			PlayerPrefs.SetString(QuestManager.ProgressKey, "[" + string.Join(",", progress.Split(' ').Select(q =>
-			{
-				var p = q.Split(':');
-				var t = p[2].Split(',').Select((s, i) => $"{{\"Id\":{p[0]}0{i + 1},\"State\":\"{s}\"}}");
-				return $"{{\"Id\":{p[0]},\"State\":\"{p[1]}\",\"Tasks\":[{string.Join(",", t)}]}}";
-			})) + "]");
-			PlayerPrefs.Save();
-		}
 		Logs.Clear();
-		var c = Scene.Boot(dataPath: dir);
+		var c = progress == null ? Scene.Boot(dataPath: dir) : Scene.BootWithProgress(Scene.Progress(progress), dir);
 		Engine.Tick(0.3f);
 		return c;
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.calnero.core.objective;
 using com.calnero.quests;
@@ -15,23 +14,14 @@ public class StoryTests
 	static ActiveTask Task(int id) => Quest(id / 100).ActiveTaskList.Find(t => t.TaskId == id);
 	static string Current => CutsceneManager.Instance.currentCutscene?.CutSceneId;
 
-	/// <summary>Boots a player with saved progress "quest:state:task states" (tasks 101, 102...).</summary>
-	static void BootWith(params string[] quests)
+	/// <summary>Boots a player with saved progress "quest:state:task states ..." (tasks 101, 102...).</summary>
+	static void BootWith(string quests)
 	{
-		string dir = Directory.CreateTempSubdirectory("game").FullName;
-		Scene.Boot(dataPath: dir);
-		PlayerPrefs.SetString(QuestManager.ProgressKey, "[" + string.Join(",", quests.Select(q =>
-		{
-			var p = q.Split(':');
-			var t = p[2].Split(',').Select((s, i) => $"{{\"Id\":{p[0]}0{i + 1},\"State\":\"{s}\"}}");
-			return $"{{\"Id\":{p[0]},\"State\":\"{p[1]}\",\"Tasks\":[{string.Join(",", t)}]}}";
-		})) + "]");
-		PlayerPrefs.Save();
-		Scene.Boot(dataPath: dir);
+		Scene.BootWithProgress(Scene.Progress(quests));
 		Engine.Tick(0.3f);
 	}
 
-	static void Click(string path) => Scene.Find("MainCanvas/" + path).GetComponent<Button>().OnPointerClick(null);
+	static void Click(string path) => UI.Click(Scene.Find("MainCanvas").transform, path);
 
 	internal static void EnterName(string name)
 	{
@@ -74,7 +64,7 @@ public class StoryTests
 	[Fact]
 	public void TimedTaskCountsOnOverARestart()
 	{
-		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:CAN_ACTIVE");
+		BootWith("1:FINISHED:DONE,DONE 2:AVAILABLE:CAN_ACTIVE");
 		DoTask(2);
 		Assert.Equal((TaskState.COUNTDOWN, "SofaOnTheWay"), (Task(201).State, Current));
 		Engine.Tick(1.2f);
@@ -96,7 +86,7 @@ public class StoryTests
 	[Fact]
 	public void SoupUnlockLastsOverARestart()
 	{
-		BootWith("1:FINISHED:DONE,DONE", "2:FINISHED:DONE", "3:FINISHED:DONE", "4:AVAILABLE:CAN_ACTIVE");
+		BootWith("1:FINISHED:DONE,DONE 2:FINISHED:DONE 3:FINISHED:DONE 4:AVAILABLE:CAN_ACTIVE");
 		var foods = Scene.Context.Container.Resolve<FoodManager>();
 		Assert.False(foods.IsUnlocked("2"));
 		DoTask(4);
@@ -122,7 +112,7 @@ public class StoryTests
 	[Fact]
 	public void LastQuestsPercentagesAndCompletionFollowTheData()
 	{
-		BootWith("1:FINISHED:DONE,DONE", "2:DONE:DONE", "3:AVAILABLE:CAN_ACTIVE");
+		BootWith("1:FINISHED:DONE,DONE 2:DONE:DONE 3:AVAILABLE:CAN_ACTIVE");
 		Assert.Equal(new Dictionary<int, int> { { 1, 3 }, { 2, 5 } }, Eqm.AreaLastQuest);
 		Assert.Equal(new Dictionary<int, int> { { 1, 3 }, { 2, 5 } }, Eqm.EpisodeLastQuest);
 		Assert.Equal((1, 1, 60), (Eqm.ActiveAreaId, Eqm.ActiveEpisodeId, Eqm.EpisodeCompletePercentage));
@@ -136,7 +126,7 @@ public class StoryTests
 		Eqm.CompleteTask(Task(301));
 		Assert.Equal((13, 0, 0), (area, episode, Eqm.EpisodeCompletePercentage));
 
-		BootWith("1:FINISHED:DONE,DONE", "2:FINISHED:DONE", "3:FINISHED:DONE", "4:AVAILABLE:CAN_ACTIVE");
+		BootWith("1:FINISHED:DONE,DONE 2:FINISHED:DONE 3:FINISHED:DONE 4:AVAILABLE:CAN_ACTIVE");
 		Assert.Equal((1, 1), (Eqm.CompletedAreas.Single(), Eqm.CompletedEpisodes.Single()));
 		Assert.Equal((2, 2, 0), (Eqm.ActiveAreaId, Eqm.ActiveEpisodeId, Eqm.EpisodeCompletePercentage));
 		Assert.Equal("episode_image_2", Eqm.ActiveEpisodeImage.name);
@@ -150,7 +140,7 @@ public class StoryTests
 		BootWith("1:AVAILABLE:DONE,CAN_ACTIVE");
 		Assert.Equal(new[] { "Intro", "ChefCooks", "WaiterArrives" }, Eqm.GetCompletedCutSceneList());
 
-		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:COUNTDOWN");
+		BootWith("1:FINISHED:DONE,DONE 2:AVAILABLE:COUNTDOWN");
 		var first = new[] { "Intro", "ChefCooks", "WaiterArrives", "FirstDish", "SofaOrder", "SofaOnTheWay" };
 		Assert.Equal(first, Eqm.GetCompletedCutSceneList());
 		Eqm.RefreshTimedTaskStatus(Task(201));
@@ -161,7 +151,7 @@ public class StoryTests
 	[Fact]
 	public void TimeUpSceneWaitsForTheRunningCutsceneOrTheOpenPopup()
 	{
-		BootWith("1:FINISHED:DONE,DONE", "2:AVAILABLE:CAN_ACTIVE");
+		BootWith("1:FINISHED:DONE,DONE 2:AVAILABLE:CAN_ACTIVE");
 		Assert.Equal(60f, ((PayXStarWaitYMinute)Task(201).taskBase).duration);
 		bool started = false;
 		int timeUp = 0;

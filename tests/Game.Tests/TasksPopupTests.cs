@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.calnero.core.objective;
 using com.calnero.localization;
@@ -20,12 +19,7 @@ public class TasksPopupTests
 	/// <summary>A returning player with this quest progress (no new-player scene), managers ready.</summary>
 	static void Boot(string progress)
 	{
-		var dir = Directory.CreateTempSubdirectory("game").FullName;
-		Engine.Reset();
-		Application.persistentDataPath = dir;
-		PlayerPrefs.SetString(QuestManager.ProgressKey, progress);
-		PlayerPrefs.Save();
-		Scene.Boot("main", dir);
+		Scene.BootWithProgress(progress);
 		Engine.Tick(2f);
 	}
 
