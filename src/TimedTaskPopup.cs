@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using com.calnero.localization.ui;
+using com.calnero.managers.exchangeManager;
 
 /// <summary>
 /// Popup offering to finish a timed task for a fixed price, closing itself when the countdown
@@ -18,6 +19,7 @@ public class TimedTaskPopup : BasePopup
 {
     [Inject] private InventoryManager inventoryManager;
     [Inject] private ExtendedQuestManager extendedQuestManager;
+    [Inject] private ExchangeManager exchangeManager;
 
     [SerializeField] private Button CloseButton;
     [SerializeField] private Button FinishNowButton;
@@ -58,9 +60,9 @@ public class TimedTaskPopup : BasePopup
     private void OnFinishNowPressed()
     {
         var currentDiamondCount = inventoryManager.GetValue(ExchangeType.GameCurrency, ScoreType.Diamond);
-        // Only the balance is checked here; nothing in this method subtracts the price.
         if (currentDiamondCount >= _price)
         {
+            exchangeManager.SubmitExchange(new ExchangeData(ExchangeType.GameCurrency, (int)ScoreType.Diamond, -_price));
             extendedQuestManager.CompleteTask(_activeTask);
             Close();
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using com.calnero.core.objective;
 using com.calnero.localization;
 using com.calnero.managers.exchangeManager;
+using com.calnero.managers.inventoryManager;
 using com.calnero.quests;
 using com.calnero.sounds;
 using FluxCore;
@@ -228,6 +229,7 @@ public class TasksPopupTests
 		Click(Timed + "/FinishNowButton");
 		Assert.NotNull(Find("MainCanvas/BankPopup(Clone)"));
 		Assert.Equal(TaskState.COUNTDOWN, task.State);
+		Assert.Equal(1999, Diamonds());
 		Click("MainCanvas/BankPopup(Clone)/CloseButton");
 		Get<ExchangeManager>().SubmitExchange(new ExchangeData(ExchangeType.GameCurrency, (int)ScoreType.Diamond, 1));
 		Click(Timed + "/FinishNowButton");
@@ -235,5 +237,11 @@ public class TasksPopupTests
 		Assert.Equal(TaskState.DONE, task.State);
 		Assert.Null(Find(Timed));
 		Assert.True(Active(Hud));
+		Assert.Equal(0, Diamonds());
+		Engine.Quit();
+		Scene.Boot(dataPath: Application.persistentDataPath);
+		Assert.Equal(0, Diamonds());
 	}
+
+	static int Diamonds() => Get<InventoryManager>().GetValue(ExchangeType.GameCurrency, ScoreType.Diamond);
 }
