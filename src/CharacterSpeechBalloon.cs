@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 using RSG;
@@ -53,6 +54,6 @@ public class CharacterSpeechBalloon : CutsceneCommand
 
         characterName = commandData.GetParam(Params.CharacterName.ToString());
         translationKey = commandData.GetParam(Params.TranslationKey.ToString());
-        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()));
+        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()), CultureInfo.InvariantCulture);
     }
 }

@@ -64,7 +64,7 @@ public class CharacterWalkTo : CutsceneCommand
         LocatorData locator = JsonSupport
             .LoadFromString<LocatorData>(targetLocator, null);
        
-        GameObject locatorGo = locatorLoader.GetLocator(locator).gameObject;
+        GameObject locatorGo = locatorLoader.GetLocator(locator)?.gameObject;
         if(locatorGo == null){
             Debug.LogError("CharacterWalkTo cutscene command , targetLocator :" + targetLocator + " not found on the scene");
             return;

@@ -67,7 +67,7 @@ public class CharacterWalkToWithCamera : CutsceneCommand
         LocatorData locator = JsonSupport
             .LoadFromString<LocatorData>(targetLocator, null);
 
-        GameObject locatorGo = locatorLoader.GetLocator(locator).gameObject;
+        GameObject locatorGo = locatorLoader.GetLocator(locator)?.gameObject;
         if (locatorGo == null)
         {
             Debug.LogError("CharacterWalkToWithCamera cutscene command , targetLocator :" + targetLocator + " not found on the scene");

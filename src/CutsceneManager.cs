@@ -5,7 +5,7 @@ using com.calnero.sounds;
 
 /// <summary>
 /// Builds cutscenes from named data and plays one at a time. currentCutscene is the single slot,
-/// and it is cleared only when the running cutscene's promise resolves.
+/// and it is cleared when the running cutscene's promise resolves or rejects.
 /// </summary>
 public class CutsceneManager {
 	[Inject]
@@ -106,9 +106,9 @@ public class CutsceneManager {
 			UnityEngine.Debug.Log("CutsceneManager cutscene started : " + currentCutscene.CutSceneId);
 			BeforeCutsceneStart();
 			var p = currentCutscene.Start();
-			// Then only runs on resolve. After a rejection currentCutscene stays set, so
-			// SetCutScene keeps refusing and item interaction stays disabled.
-			p.Then(OnCutsceneComplete);
+			// A rejected cutscene is cleared too, so later cutscenes can start and item
+			// interaction comes back.
+			p.Then(OnCutsceneComplete, e => OnCutsceneComplete());
 			return p;
 		} else {
 			return Promise.Rejected(new Exception() { Source = "CutsceneManager.StartCutscene Current CutsceneState is not Idle" });
@@ -142,6 +142,7 @@ public class CutsceneManager {
 		if (currentCutscene.CurrentState == Cutscene.State.Paused) {
 			UnityEngine.Debug.Log("CutsceneManager cutscene resumed : " + currentCutscene.CutSceneId);
 			currentCutscene.Resume();
+			return true;
 		}
 		return false;
 	}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using FluxCore.DataGenerator;
 using UnityEngine;
 using DG.Tweening;
@@ -42,6 +43,6 @@ public class CutsceneWait : CutsceneCommand
             return;
 
         // Throws on non-numeric text.
-        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()));
+        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()), CultureInfo.InvariantCulture);
     }
 }

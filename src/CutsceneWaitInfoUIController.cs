@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +15,7 @@ public class CutsceneWaitInfoUIController : MonoBehaviour, ICutsceneCommandInfoU
         data.commandType = typeof(CutsceneWait);
         // Parsing and re-printing normalises the typed text, so a duration that is not a number
         // throws here rather than being saved.
-        data.AddParam(CutsceneWait.Params.Duration.ToString(), float.Parse(duration.text).ToString());
+        data.AddParam(CutsceneWait.Params.Duration.ToString(), float.Parse(duration.text, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
         return data;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using com.calnero.core.assetloader;
 using com.calnero.core.assetloader.AssetLoaderService;
 using com.calnero.core.localization;
@@ -339,6 +340,10 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         
         ActiveTimeEntry timeData = timeManager.getActiveEntry(gameObject, TimedTaskPrefix + activeTask.TaskId);
         
+        // A timer whose entry has already ended finishes now.
+        if (timeData == null)
+            return Timestamp.GetServerDateTime();
+
         return timeData.beginDate.AddSeconds(timeData.durationSeconds);
     }
     
@@ -423,7 +428,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         TaskParameter taskParameter = activeTask.TaskInfo.TaskParameters.Find(taskParameter1 => taskParameter1.Key == PayXStarWaitYMinute.YParameterName);
 
         // The Y parameter is given in minutes; the time entry takes seconds, e.g. 2.5 becomes 150.
-        float duration = float.Parse(taskParameter.Value) * 60;
+        float duration = float.Parse(taskParameter.Value, CultureInfo.InvariantCulture) * 60;
         timeManager.startTimeEntry(gameObject, TimedTaskPrefix + activeTask.TaskId, duration);
         
         // The state is set after the time entry starts, so a COUNTDOWN task always has an entry

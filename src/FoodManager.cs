@@ -131,7 +131,7 @@ public sealed class FoodManager : BaseManager<FoodManager>
         else
         {
             Debug.LogError("Unlocked food count 0");
-            // Callers must handle null; the sprite helper below passes the result straight on.
+            // Callers must handle null; the sprite helper below then returns no sprite.
             return null;
         }
     }
@@ -160,6 +160,6 @@ public sealed class FoodManager : BaseManager<FoodManager>
     public Sprite GetRandomUnlockedFoodSprite()
     {
         FoodInfo foodInfo = GetRandomUnlockedFood();
-        return GetSpriteOfFood(foodInfo);
+        return foodInfo == null ? null : GetSpriteOfFood(foodInfo);
     }
 }

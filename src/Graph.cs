@@ -144,8 +144,9 @@ public class Graph<T>
                 }
             }
 
-            // l1 items are added without a duplicate check, so repeats in l1 stay.
-            result.Add(item);
+            // An l1 item already placed from l2 is not added again.
+            if (!result.Contains(item))
+                result.Add(item);
 
 
             if (l2.Contains(item))

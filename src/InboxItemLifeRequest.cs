@@ -57,8 +57,8 @@ public class InboxItemLifeRequest : MonoBehaviour
 
         CountLabel.text = _giftRequestMessages.Count.ToString();
 
-        // Needs at least one known friend among the senders.
-        MessageLabel.SetData(_giftFriendInfos[0]);
+        // Names the first known friend; with none, the label names no one.
+        MessageLabel.SetData(_giftFriendInfos.FirstOrDefault());
 
         // Shows no more than DisplayAvatarCount avatars; e.g. 3 with 7 friends shows 3.
         var maxAvatars = Mathf.Min(DisplayAvatarCount, _giftFriendInfos.Count);

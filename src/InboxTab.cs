@@ -114,8 +114,13 @@ public class InboxTab : BaseTab
             }
             else
             {
-                // Items are appended under ListItemParent without clearing old ones, so each call
-                // adds more children.
+                // Items from an earlier call are removed first, so a later login does not add them
+                // again.
+                foreach (Transform child in ListItemParent)
+                {
+                    Destroy(child.gameObject);
+                }
+                ListItemParent.DetachChildren();
                 var giftRequests = _socialInteractionManager.GetGiftRequestMessages();
                 var gifts = _socialInteractionManager.GetGiftMessages();
                 LoadGiftRequests(giftRequests);

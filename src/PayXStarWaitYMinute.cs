@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 using FluxCore;
@@ -26,6 +27,6 @@ public class PayXStarWaitYMinute : TaskBase
         base.PrepareParameters();
         // The parameter is in minutes and stored in seconds, so "2.5" gives 150. A missing key or
         // non-numeric text throws.
-        duration = float.Parse(parameters[YParameterName]) * 60;
+        duration = float.Parse(parameters[YParameterName], CultureInfo.InvariantCulture) * 60;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -48,7 +49,7 @@ public class PlayCustomMapAnimationInfoUIController : MonoBehaviour, ICutsceneCo
         data.commandType = typeof(PlayCustomMapAnimation);
         data.AddParam(PlayCustomMapAnimation.Params.PrefabName.ToString(), animations.options[animations.value].text);
         // The duration must parse as a number, or building the command throws.
-        data.AddParam(PlayCustomMapAnimation.Params.Duration.ToString(), float.Parse(duration.text).ToString());
+        data.AddParam(PlayCustomMapAnimation.Params.Duration.ToString(), float.Parse(duration.text, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
         return data;
     }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,8 +16,8 @@ public class SomeTimeLaterInfoUIController : MonoBehaviour, ICutsceneCommandInfo
         var data = new CutsceneCommandData();
         data.commandType = typeof(SomeTimeLaterTransition);
         // Both durations must parse as numbers, or building the command throws.
-        data.AddParam(SomeTimeLaterTransition.Params.TransitionDuration.ToString(),    float.Parse(transitionDuration.text).ToString()     );
-        data.AddParam(SomeTimeLaterTransition.Params.TextDuration.ToString(),          float.Parse(textDuration.text).ToString()           );
+        data.AddParam(SomeTimeLaterTransition.Params.TransitionDuration.ToString(),    float.Parse(transitionDuration.text, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)     );
+        data.AddParam(SomeTimeLaterTransition.Params.TextDuration.ToString(),          float.Parse(textDuration.text, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)           );
         // Stored as bool text such as True or False, which is what bool.Parse reads back below.
         data.AddParam(SomeTimeLaterTransition.Params.IsHideMode.ToString(),                          isHideMode.isOn.ToString()        );
         return data;

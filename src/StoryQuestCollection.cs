@@ -15,6 +15,8 @@ public class StoryQuestCollection : ScriptableObject, ISerializationCallbackRece
 
     public void OnAfterDeserialize()
     {
+        QuestToStoryQuest.Clear();
+        DetailedDic.Clear();
         foreach (StoryQuest sq in StoryQuests)
         {
             // If a QuestId repeats, the later list entry wins here.

@@ -16,6 +16,7 @@ public class StoryTaskCollection : ScriptableObject, ISerializationCallbackRecei
     /// </summary>
     public void OnAfterDeserialize()
     {
+        TaskToStoryTask.Clear();
         foreach (StoryTask st in StoryTasks)
         {
             TaskToStoryTask[st.TaskId] = st;

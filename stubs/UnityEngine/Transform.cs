@@ -67,6 +67,8 @@ namespace UnityEngine
             if (go.IsLive != was) Engine.Propagate(go, !was, true);
         }
 
+        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
+
         public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.s_Roots.IndexOf(gameObject);
 
         /// <summary>A descendant by slash path of names (direct children per step, inactive ones too).</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using RSG;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,7 @@ public class CutsceneTests
 	[Fact]
 	public void StepsCompleteThroughTheirOwnCallbacks()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		var container = Scene.Boot();
 		EditorTests.PlayOutStory();
 		var camera = Scene.Find("MainCamera").GetComponent<IsometricCameraController>();
@@ -72,6 +74,8 @@ public class CutsceneTests
 		var container = Scene.Boot();
 		EditorTests.PlayOutStory();
 		bool unknown = false, refused = false;
+		Manager.PlayCutSceneByData(new CutsceneData { commandDataList = { new CutsceneCommandData { commandType = typeof(CutsceneWait), paramDict = new Dictionary<string, string>() } } });
+		Assert.True(ItemInteractionManager.Instance.IsEnabled && Manager.currentCutscene == null);
 		Manager.PlayCutsceneByName("Nope").Then(() => unknown = true);
 		Assert.True(unknown);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using com.calnero.puzzlecafe;
@@ -87,6 +88,7 @@ public class EditorTests
 		Assert.Equal(foods.Count - 1, food.foods.value);
 		Assert.Equal(foods.Last().Id, food.GetCommandData().GetParam("FoodId"));
 
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		var wait = Panel<CutsceneWaitInfoUIController>("CutsceneWait");
 		wait.duration.text = "1.5";
 		Assert.Equal("1.5", wait.GetCommandData().GetParam("Duration"));

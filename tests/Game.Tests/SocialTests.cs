@@ -61,6 +61,8 @@ public class SocialTests
 		UI.Click(request, "SendButton");
 		Engine.Tick(0.1f);
 		UI.Is("f1,f3,f4,2", string.Join(",", UI.Social.SentGifts), items.childCount);
+		UI.Api.Login();
+		Assert.Equal(1, items.childCount);
 	}
 
 	[Fact]
@@ -69,6 +71,7 @@ public class SocialTests
 		Assert.Equal("100", States(Inbox(true, setup: () => UI.Api.isReconnectNeeded = true)));
 		Assert.Equal("010", States(Inbox(true, setup: () => { UI.Social.Gifts.Clear(); UI.Social.GiftRequests.Clear(); })));
 		Assert.Equal("010", States(Inbox(true, setup: () => FriendManager.Instance.Friends.Clear())));
+		Assert.Equal("001", States(Inbox(true, setup: () => UI.Social.GiftRequests.ForEach(m => m.senderId = "x"))));
 	}
 
 	[Fact]

@@ -78,6 +78,7 @@ public class StoryTests
 		Assert.Equal("00:00:26", Scene.Find("MainCanvas/TimedTaskPopup(Clone)/TimeLeft").GetComponent<Text>().text);
 		Engine.Tick(28f);
 		Assert.Equal((TaskState.COUNTDOWN, "SofaArrived"), (Task(201).State, Current));
+		Assert.Equal(Timestamp.GetServerDateTime(), Eqm.GetCountdownFinishTimeOfTask(Task(201)));
 		Engine.Tick(2f);
 		DoTask(2);
 		Assert.Equal((TaskState.DONE, QuestStateType.AVAILABLE), (Task(201).State, Quest(3).QuestState));
@@ -107,6 +108,8 @@ public class StoryTests
 		Assert.Equal(new[] { "A", "B" }, g.ListToRoot("C"));
 		Assert.Equal(new[] { "A", "C", "B" }, g.ListMerge(new List<string> { "A", "B" }, new List<string> { "A", "C" }));
 		Assert.Equal(new[] { "A", "B" }, g.ListMerge(new List<string> { "B" }, new List<string> { "A", "B" }));
+		foreach (var e in "XP YP YQ XQ PD QD".Split(' ')) g.Add(e[0] + "", e[1] + "");
+		Assert.Equal(new[] { "Y", "X", "P", "Q" }, g.ListToRoot("D"));
 	}
 
 	[Fact]

@@ -157,6 +157,7 @@ public class TasksPopupTests
 	{
 		Boot("[{\"Id\":1,\"State\":\"ACCEPTED\"}]");
 		var foods = Get<FoodManager>();
+		Assert.Null(foods.GetRandomUnlockedFoodSprite());
 		var errors = new List<string>();
 		Application.LogCallback log = (m, s, t) => { if (t == LogType.Error) errors.Add(m); };
 		Application.logMessageReceived += log;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using com.calnero.puzzlecafe;
 using FluxCore;
 using UnityEngine;
@@ -57,7 +58,7 @@ public class PlayCustomMapAnimation : CutsceneCommand
     {
         if (commandData == null) return;
         prefabName = commandData.GetParam(Params.PrefabName.ToString());
-        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()));
+        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()), CultureInfo.InvariantCulture);
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using com.calnero.localization;
 using FluxCore;
 using FluxCore.DataGenerator;
@@ -85,7 +86,7 @@ public class CharacterPlayAnimation : CutsceneCommand
         if (commandData == null) return;
         characterName = commandData.GetParam(Params.CharacterName.ToString());
         animationName = commandData.GetParam(Params.AnimationName.ToString());
-        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()));
+        duration = float.Parse(commandData.GetParam(Params.Duration.ToString()), CultureInfo.InvariantCulture);
     }
 }
 
@@ -131,8 +132,8 @@ public class SomeTimeLaterTransition : CutsceneCommand
     public override void ProcessCommandData()
     {
         if (commandData == null) return;
-        transitionDuration = float.Parse(commandData.GetParam(Params.TransitionDuration.ToString()));
-        textDuration = float.Parse(commandData.GetParam(Params.TextDuration.ToString()));
+        transitionDuration = float.Parse(commandData.GetParam(Params.TransitionDuration.ToString()), CultureInfo.InvariantCulture);
+        textDuration = float.Parse(commandData.GetParam(Params.TextDuration.ToString()), CultureInfo.InvariantCulture);
         isHideMode = bool.Parse(commandData.GetParam(Params.IsHideMode.ToString()));
     }
 }
