@@ -36,10 +36,10 @@ public class CharacterWalkToWithCamera : CutsceneCommand
         base.Start();
         CharacterControl characterController = characterManager.CreateOrGetCharacter(characterName);
         IsometricCameraController cameraController = SingletonComponent<SceneResourceHolder>.Instance.GetMainCamera().GetComponent<IsometricCameraController>();
-        cameraController.StartFallowMode(characterController.transform);
+        cameraController.StartFollowMode(characterController.transform);
         // Follow mode is stopped before Complete on every outcome, so the camera doesn't stay
         // locked on the character.
-        characterController.MoveTo(target, (arrived, pathStatus) => { cameraController.StoptFallowMode(); Complete();});
+        characterController.MoveTo(target, (arrived, pathStatus) => { cameraController.StopFollowMode(); Complete();});
     }
 
     public override void Complete()

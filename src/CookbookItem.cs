@@ -112,8 +112,8 @@ public class CookbookItem : MonoBehaviour
         Animator.speed = 0f;
         Animator.Play("Cookbook_Item_Animation");
 
-        var fua = Instantiate(FoodUnlockAnimationPrefab, _tasksPopup.PopupManager.DefaultCanvas, false);
-        fua.Init(Data, transform as RectTransform, () => 
+        var foodUnlockAnimation = Instantiate(FoodUnlockAnimationPrefab, _tasksPopup.PopupManager.DefaultCanvas, false);
+        foodUnlockAnimation.Init(Data, transform as RectTransform, () => 
         {
 	        _scrollRectEnsureVisible.CenterOnItem(transform as RectTransform, float.Epsilon).OnComplete(() =>
 	        {

@@ -23,9 +23,9 @@ public class CutsceneWait : CutsceneCommand
     public override void Start()
     {
         base.Start();
-        var command = DOTween.Sequence();
-        command.AppendInterval(duration);
-        command.OnComplete(() => { Complete(); });
+        var sequence = DOTween.Sequence();
+        sequence.AppendInterval(duration);
+        sequence.OnComplete(() => { Complete(); });
     }
 
     public override void Complete()

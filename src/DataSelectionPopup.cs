@@ -94,8 +94,8 @@ public class DataSelectionPopup : BasePopup
                     // Keeping the device data in SWITCH mode gets no second button: the callback
                     // is null and the label is empty. Every other case gets a button with an empty
                     // callback.
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.device.title", "ui.popup.confirmation.vendor.connection.switch.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
-                        // Data.vt is passed as a VendorType localization parameter in every
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.device.title", "ui.popup.confirmation.vendor.connection.switch.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
+                        // Data.vendorType is passed as a VendorType localization parameter in every
                         // confirmation, the title and the description.
                         Data.chooseFunction(true);
                         Close();
@@ -103,7 +103,7 @@ public class DataSelectionPopup : BasePopup
                 }
                 else
                 {
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.remote.title", "ui.popup.confirmation.vendor.connection.switch.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.remote.title", "ui.popup.confirmation.vendor.connection.switch.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
                         Data.chooseFunction(false);
                         Close();
                     }, "ui.popup.confirmation.vendor.connection.choose.button.ok", () => { }, "ui.popup.confirmation.vendor.connection.choose.button.no", false));
@@ -114,14 +114,14 @@ public class DataSelectionPopup : BasePopup
             {
                 if (LocalToggle.isOn)
                 {
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.device.title", "ui.popup.confirmation.vendor.connection.merge.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.device.title", "ui.popup.confirmation.vendor.connection.merge.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
                         Data.chooseFunction(true);
                         Close();
                     }, "ui.popup.confirmation.vendor.connection.choose.button.ok", () => { }, "ui.popup.confirmation.vendor.connection.choose.button.no", false));
                 }
                 else
                 {
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.remote.title", "ui.popup.confirmation.vendor.connection.merge.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.remote.title", "ui.popup.confirmation.vendor.connection.merge.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
                         Data.chooseFunction(false);
                         Close();
                     }, "ui.popup.confirmation.vendor.connection.choose.button.ok", () => { }, "ui.popup.confirmation.vendor.connection.choose.button.no", false));
@@ -134,14 +134,14 @@ public class DataSelectionPopup : BasePopup
                 // remote choice.
                 if (LocalToggle.isOn)
                 {
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.device.title", "ui.popup.confirmation.vendor.connection.merge.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.merge.choose.device.title", "ui.popup.confirmation.vendor.connection.merge.choose.device.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
                         Data.chooseFunction(true);
                         Close();
                     }, "ui.popup.confirmation.vendor.connection.choose.button.ok", () => { }, "ui.popup.confirmation.vendor.connection.choose.button.no", false));
                 }
                 else
                 {
-                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.remote.title", "ui.popup.confirmation.vendor.connection.switch.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vt.ToString() }, () => {
+                    popupmanager.Show<ConfirmationPopup>(new ConfirmationPopupData("ConfirmationPopup", "ui.popup.confirmation.vendor.connection.switch.choose.remote.title", "ui.popup.confirmation.vendor.connection.switch.choose.remote.definition", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() }, () => {
                         Data.chooseFunction(false);
                         Close();
                     }, "ui.popup.confirmation.vendor.connection.choose.button.ok", () => { }, "ui.popup.confirmation.vendor.connection.choose.button.no", false));
@@ -158,8 +158,8 @@ public class DataSelectionPopup : BasePopup
         // The keys are built from the lowercased type name; MERGE gives
         // "ui.popup.dataselection.merge.title". Every type needs a title key and a description key
         // of this form.
-        title.SetLocalizationTextKey("ui.popup.dataselection." + Data.type.ToString().ToLower() + ".title", new string[] { "VendorType", "VendorType." + Data.vt.ToString() });
-        description.SetLocalizationTextKey("ui.popup.dataselection." + Data.type.ToString().ToLower() + ".description", new string[] { "VendorType", "VendorType." + Data.vt.ToString() });
+        title.SetLocalizationTextKey("ui.popup.dataselection." + Data.type.ToString().ToLower() + ".title", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() });
+        description.SetLocalizationTextKey("ui.popup.dataselection." + Data.type.ToString().ToLower() + ".description", new string[] { "VendorType", "VendorType." + Data.vendorType.ToString() });
 
         // Both dictionaries must hold "Common" and "Inventory" entries of these types, plus an
         // inventory score under key "1". Otherwise this throws.

@@ -10,7 +10,7 @@ using FluxCore.DataGenerator;
 /// </summary>
 public class DataSelectionPopupData : PopupData
 {
-    public VendorType vt;
+    public VendorType vendorType;
 
     /// <summary>
     /// The popup reads the "Common" and "Inventory" entries from both dictionaries.
@@ -25,10 +25,10 @@ public class DataSelectionPopupData : PopupData
 
     public Action cancelFunction;
 
-    public DataSelectionPopupData(string name, VendorType vt, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote, SelectionPopUpTypes type, Action<bool> chooseFunction, Action cancelFunction, Action callback = null, Transform parent = null, List<object> quickParameters = null)
+    public DataSelectionPopupData(string name, VendorType vendorType, Dictionary<string, SerializableData> dataLocal, Dictionary<string, SerializableData> dataRemote, SelectionPopUpTypes type, Action<bool> chooseFunction, Action cancelFunction, Action callback = null, Transform parent = null, List<object> quickParameters = null)
         : base(name, callback, parent, quickParameters)
     {
-        this.vt = vt;
+        this.vendorType = vendorType;
         this.dataLocal = dataLocal;
         this.dataRemote = dataRemote;
         this.type = type;

@@ -52,7 +52,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
     public int EpisodeCompletePercentage;
 
     private bool isQuestlistDirty = true;
-    private List<string> _completeCutscenList;
+    private List<string> _completeCutsceneList;
 
     public List<int> CompletedAreas = new List<int>();
     public List<int> CompletedEpisodes = new List<int>();
@@ -271,9 +271,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
     {
         ActiveEpisodeImage = Resources.Load<Sprite>("EpisodeImages/episode_image_" + episodeDataManager.GetEpisodeById(ActiveEpisodeId).id);
     }
-    public List<string> GetBackTraceCutScenes(int questId, bool incLudeSelf = true)
+    public List<string> GetBackTraceCutScenes(int questId, bool includeSelf = true)
     {
-        List<int> quests = GetBackTraceQuests(questId, incLudeSelf);
+        List<int> quests = GetBackTraceQuests(questId, includeSelf);
 
         List<string> cutScenes = new List<string>();
         
@@ -301,7 +301,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         return cutScenes;
     }
     
-    public List<int> GetBackTraceQuests(int questId, bool incLudeSelf = true)
+    public List<int> GetBackTraceQuests(int questId, bool includeSelf = true)
     {
         StoryQuest storyQuest = StoryQuests.GetStoryQuestByQuestId(questId);
 
@@ -320,10 +320,10 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         }
         
         // Within the quest's own area only its ancestors are listed; the quest itself is appended
-        // only when incLudeSelf is true.
+        // only when includeSelf is true.
         questTraceList.AddRange(AreaQuestGraphs[storyQuest.AreaId].ListToRoot(questId));
         
-        if (incLudeSelf)
+        if (includeSelf)
             questTraceList.Add(questId);
 
         return questTraceList;
@@ -476,7 +476,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
     public List<string> GetCompletedCutSceneList()
     {
         if(!isQuestlistDirty)
-            return _completeCutscenList;
+            return _completeCutsceneList;
         
         List<int> finishedQuestList = QuestManager.Instance.activeQuestCollection.ActiveQuestList.FindAll(q => q.QuestState == QuestStateType.FINISHED || q.QuestState == QuestStateType.CLOSED).Select(q1 => q1.Id).ToList();
         
@@ -566,7 +566,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         }
 
         isQuestlistDirty = false;
-        _completeCutscenList = cutScenes;
+        _completeCutsceneList = cutScenes;
         return cutScenes;
     }
 

@@ -118,16 +118,16 @@ public class Graph<T>
         {
             if (l2.Contains(item))
             {
-                int IndexOfItemInL2 = l2.FindIndex((e1) =>
+                int indexOfItemInL2 = l2.FindIndex((e1) =>
                 {
                     return e1.Equals(item);
                 });
-                if (IndexOfItemInL2 > closestItemIndex)
+                if (indexOfItemInL2 > closestItemIndex)
                 {
 
                     // The l2 items before the shared item are placed first. This stops at the
                     // first one already in the result.
-                    for (int i = closestItemIndex; i < IndexOfItemInL2; i++)
+                    for (int i = closestItemIndex; i < indexOfItemInL2; i++)
 
                     {
                         if (!result.Contains(l2[i]))
@@ -151,14 +151,14 @@ public class Graph<T>
 
             if (l2.Contains(item))
             {
-                int indexOfItemL2 = l2.FindIndex((e1) =>
+                int indexOfItemInL2 = l2.FindIndex((e1) =>
                 {
                     return e1.Equals(item);
                 });
 
                 // After a shared item, the following l2 items are appended until one also appears
                 // in l1. That item is placed when the loop reaches it.
-                for (int i = indexOfItemL2 + 1; i < l2.Count; i++)
+                for (int i = indexOfItemInL2 + 1; i < l2.Count; i++)
                 {
                     if (l1.Contains(l2[i]))
                     {

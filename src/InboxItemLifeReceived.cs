@@ -56,7 +56,7 @@ public class InboxItemLifeReceived : MonoBehaviour
     protected GameObject LifeTweenPrefab;
 
     private readonly List<ExchangeData> _exchanges = new List<ExchangeData>();
-    private readonly Dictionary<FluxMessageInfo, SocialFriendAvatar> _socialFiendAvatars = new Dictionary<FluxMessageInfo, SocialFriendAvatar>();
+    private readonly Dictionary<FluxMessageInfo, SocialFriendAvatar> _socialFriendAvatars = new Dictionary<FluxMessageInfo, SocialFriendAvatar>();
     private List<FluxMessageInfo> _giftMessages;
 
     protected void Start()
@@ -105,7 +105,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             remainingGift = _giftMessages.Count - (_exchanges.Count - index);
             CountLabel.text = remainingGift.ToString();
 
-            Destroy(_socialFiendAvatars[_giftMessages[index]].gameObject);
+            Destroy(_socialFriendAvatars[_giftMessages[index]].gameObject);
             
             lifeTween.transform.DOJumpVertical(DropFloatController.Terminals[DropFloatTerminalType.Life].transform.position, 1f, 1, TweenDuration, false, false).OnComplete(() =>
             {
@@ -149,13 +149,13 @@ public class InboxItemLifeReceived : MonoBehaviour
             var friendInfo = SingletonComponent<FriendManager>.Instance.GetFriend(message.senderId);
             SocialFriendAvatar friendAvatar = Instantiate(AvatarPrefab, AvatarContainer);
             friendAvatar.SetData(friendInfo);
-            _socialFiendAvatars.Add(message, friendAvatar);
+            _socialFriendAvatars.Add(message, friendAvatar);
         }
 
         CountLabel.text = _giftMessages.Count.ToString();
 
         // Names the first sender; at least one message is required.
-        MessageLabel.SetData(_socialFiendAvatars[_giftMessages[0]].GetData());
+        MessageLabel.SetData(_socialFriendAvatars[_giftMessages[0]].GetData());
     }
 
     [ContextMenu("TestTween")]

@@ -16,10 +16,10 @@ public class ItemInteractionManager: FluxCore.SingletonComponent<ItemInteraction
 	public System.Action OnGlobalHoldStart;
 	public System.Action OnGlobalHoldEnd;
 	public System.Action OnGlobalHold;
-	public System.Action OnGlobalFokusLost;
+	public System.Action OnGlobalFocusLost;
 	public System.Action OnGlobalPressedDown;  
 
-	List<InteractionItemRegister> intereactionItemList = new List<InteractionItemRegister>();
+	List<InteractionItemRegister> interactionItemList = new List<InteractionItemRegister>();
 	private InteractionItemRegister CurrentActive = null;
 
 	private Camera _raycastCamera;
@@ -41,7 +41,7 @@ public class ItemInteractionManager: FluxCore.SingletonComponent<ItemInteraction
 	public bool IsEnabled = true;
 
 	public void Init () {
-		intereactionItemList.Clear();
+		interactionItemList.Clear();
 		CurrentActive = null;
 		_raycastCamera = Camera.main;
 
@@ -87,7 +87,7 @@ public class ItemInteractionManager: FluxCore.SingletonComponent<ItemInteraction
 			// The first register whose visuals own the hit collider wins, so list order decides
 			// overlaps.
 			if (currentCollider != null) {
-				foreach (InteractionItemRegister register in intereactionItemList) {
+				foreach (InteractionItemRegister register in interactionItemList) {
 					itemVisual = register.GetColliderVisual3D(currentCollider);
 					if (itemVisual != null) {
 						interactionRegister = register;
@@ -201,19 +201,19 @@ public class ItemInteractionManager: FluxCore.SingletonComponent<ItemInteraction
 		if(_pastDragPosition == Vector3.zero) {
 			_pastDragPosition = Utils.GetCursorPos();
 		} else {
-			var _distance = Mathf.Abs(Vector3.Distance(Utils.GetCursorPos(), _pastDragPosition));
+			var distance = Mathf.Abs(Vector3.Distance(Utils.GetCursorPos(), _pastDragPosition));
 			_pastDragPosition = Utils.GetCursorPos();
 
 			// A single frame's movement sets or clears the drag flag. During a hold, the
 			// accumulated distance keeps it set once it passes _dragDistanceThreshold.
-			if (_distance > _dragThreshold) {
+			if (distance > _dragThreshold) {
 				_dragDetected = true;
 			} else {
 				_dragDetected = false;
 			}
 
 			if (_holdStarted) {
-				_dragDistanceOnHold += _distance;
+				_dragDistanceOnHold += distance;
 				if (_dragDistanceOnHold > _dragDistanceThreshold) {
 					_dragDetected = true;
 				}
@@ -224,8 +224,8 @@ public class ItemInteractionManager: FluxCore.SingletonComponent<ItemInteraction
 
 	public void Register (InteractionItemRegister register) {
 		// The same register is never added twice.
-		if (!intereactionItemList.Contains(register)) {
-			intereactionItemList.Add(register);
+		if (!interactionItemList.Contains(register)) {
+			interactionItemList.Add(register);
 		}
 	}
 

@@ -86,7 +86,7 @@ public class TaskCommandDataManager
     /// <summary>
     /// Reloads from resources and drops any unsaved edits held in memory.
     /// </summary>
-    public void RefreshCutsceneDataFromAssets()
+    public void RefreshTaskCommandDataFromAssets()
     {
         dataCollection = JsonSupport.LoadFromResources<TaskCommandGroupDataCollection>("AssetLoader/Collections/" + path);
     }

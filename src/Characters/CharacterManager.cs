@@ -51,13 +51,13 @@ public class IsometricCameraController : MonoBehaviour
 
     public Transform Following { get { return _follow; } }
 
-    public void StartFallowMode(Transform target)
+    public void StartFollowMode(Transform target)
     {
         Debug.Log("Camera follows " + target.name);
         _follow = target;
     }
 
-    public void StoptFallowMode()
+    public void StopFollowMode()
     {
         Debug.Log("Camera follow stopped");
         _follow = null;

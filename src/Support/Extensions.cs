@@ -44,14 +44,14 @@ public static class GameObjectExtensions
 
 namespace com.calnero.puzzlecafe
 {
-    /// <summary>A plain triple.</summary>
-    public class fs<T1, T2, T3>
+    /// <summary>A task with the template names of its item and of the item's area.</summary>
+    public class TaskItemArea<T1, T2, T3>
     {
         public T1 activeTask;
         public T2 item;
         public T3 area;
 
-        public fs(T1 activeTask, T2 item, T3 area)
+        public TaskItemArea(T1 activeTask, T2 item, T3 area)
         {
             this.activeTask = activeTask;
             this.item = item;

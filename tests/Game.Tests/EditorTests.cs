@@ -119,7 +119,7 @@ public class EditorTests
 		groups.DeleteTaskCommandGroup(new TaskCommandGroupData { name = "Unlocks" });
 		Assert.False(groups.HasTaskCommandGroup("Unlocks"));
 		groups.AddUpdateTaskCommandGroup(added);
-		groups.RefreshCutsceneDataFromAssets();
+		groups.RefreshTaskCommandDataFromAssets();
 		Assert.False(groups.HasTaskCommandGroup("Unlocks"));
 		Assert.True(groups.HasTaskCommandGroup("ShowCounter"));
 	}

@@ -19,7 +19,7 @@ namespace PuzzleCafe.Installer
         {
             Container.Install<AssetBundleManagerInstaller>();
 
-            SetResoulution(ref BundleSettings);
+            SetResolution(ref BundleSettings);
             // The suffix is set before binding so the bound instance already has it.
             Container.Bind<AssetBundleManagerSettings>().FromInstance(BundleSettings);
 
@@ -28,7 +28,7 @@ namespace PuzzleCafe.Installer
             Container.Bind<ILevelProvider>().To<LevelProviderTest>().AsSingle();
         }
 
-        void SetResoulution(ref AssetBundleManagerSettings settings)
+        void SetResolution(ref AssetBundleManagerSettings settings)
         {
             // Screen heights above 800 pixels load "hd" assets, for example 1080 gives "hd" and
             // 800 gives "sd".

@@ -398,7 +398,7 @@ namespace com.calnero.puzzlecafe {
             List<ActiveQuest> activeQuestList = _extendedQuestManager.GetActiveQuests();
             // Only quests in the Activated state count. Timed tasks without an "ItemId" parameter
             // map to null and are dropped before the indicators are shown.
-            List<fs<ActiveTask,string,string>> timedTaskList = activeQuestList
+            List<TaskItemArea<ActiveTask,string,string>> timedTaskList = activeQuestList
                 .Where(activeQuest => activeQuest.QuestState == QuestStateType.Activated)
                 .Select(activeQuest => _extendedQuestManager.GetActiveTask(activeQuest))
                 .Where((activeTask => activeTask.TaskInfo.Type == TimedTaskType))
@@ -410,12 +410,12 @@ namespace com.calnero.puzzlecafe {
 
                     ItemData item = _itemDataManager.GetItemById(itemId);
                     AreaData area = _areaDataManager.GetAreaById(item.areaId);
-                    return new fs<ActiveTask, string, string>(activeTask,item.templateName,area.templateName);
+                    return new TaskItemArea<ActiveTask, string, string>(activeTask,item.templateName,area.templateName);
                 })
                 .Where(timedTask => timedTask != null)
                 .ToList();
 
-            foreach(fs<ActiveTask,string,string> timedTask in timedTaskList){
+            foreach(TaskItemArea<ActiveTask,string,string> timedTask in timedTaskList){
                 mapAreaDict[timedTask.area].mapItemDict[timedTask.item].VisualController.ShowIndicator(timedTask.activeTask);
             }
         }
