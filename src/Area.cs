@@ -53,13 +53,11 @@ public class Area : MonoBehaviour
             // The true argument also collects inactive children, so hidden locator groups and
             // locators are included.
             var locs = newChair.GetComponentsInChildren<MapLocatorGroupComponent>(true);
-            var locList = new List<MapLocatorGroupComponent>(locs);
             newChair.LocatorGroups = new List<MapLocatorGroupComponent>();
-            foreach (var loc in locList)
+            foreach (var loc in locs)
             {
                 newChair.LocatorGroups.Add(loc);
-                var ls = loc.GetComponentsInChildren<MapLocator>(true);
-                loc.LocatorList = new List<MapLocator>(ls);
+                loc.LocatorList = new List<MapLocator>(loc.GetComponentsInChildren<MapLocator>(true));
             }
         }
     }

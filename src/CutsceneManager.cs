@@ -47,12 +47,11 @@ public class CutsceneManager {
 	}
 
 	public Cutscene GetCutscene (CutsceneData cutsceneData) {
-		var data = cutsceneData;
 		Cutscene cutscene = null;
-		if (data != null) {
+		if (cutsceneData != null) {
 			cutscene = new Cutscene();
-			cutscene.CutSceneId = data.name;
-			foreach(CutsceneCommandData commandData in data.commandDataList) {
+			cutscene.CutSceneId = cutsceneData.name;
+			foreach(CutsceneCommandData commandData in cutsceneData.commandDataList) {
 				CutsceneCommand command = cutsceneCommandFactory.Create(commandData.commandType.ToString());
 				command.commandData = commandData;
 				command.cutsceneName = cutsceneData.name;

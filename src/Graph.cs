@@ -32,7 +32,7 @@ public class Graph<T>
     /// </summary>
     public void Add(T value)
     {
-        GraphNode<T> newNode = GetNode(value);
+        GetNode(value);
     }
 
     /// <summary>

@@ -83,7 +83,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             SingletonComponent<SocialInteractionManager>.Instance.AcceptGift(_giftMessages[i]);
             // Each accepted gift is committed at once, then submitted when its tween lands or when
             // this row is destroyed.
-            var e = new ExchangeData(ExchangeType.Up, 3, 1);
+            var e = new ExchangeData(ExchangeType.Up, (int)ScoreType.Life, 1);
             _exchanges.Add(e);
             _exchangeManager.CommitExchange(e);
         }
@@ -163,7 +163,7 @@ public class InboxItemLifeReceived : MonoBehaviour
     {
         for(int i = 0; i < 5; i++)
         {
-            var e = new ExchangeData(ExchangeType.Up, 3, 1);
+            var e = new ExchangeData(ExchangeType.Up, (int)ScoreType.Life, 1);
             _exchangeManager.CommitExchange(e);
             _exchanges.Add(e);
         }

@@ -44,8 +44,7 @@ public class ItemDataManager {
 
     public List<ItemData> GetItemListByAreaId(int areaId)
     {
-        List<ItemData> itemList = itemDataCollection.itemList.FindAll(i => i.areaId == areaId);
-        return itemList;
+        return itemDataCollection.itemList.FindAll(i => i.areaId == areaId);
     }
 
     void LoadItemDataCollection(){

@@ -15,15 +15,13 @@ public static class LanguageExt
     {
         string resourceName = baseName + FindImageName(lang.LanguageCode) +SMALL;
         // Resources.Load returns null when no sprite sits at that path.
-        Sprite loadedResource = Resources.Load<Sprite>(resourceName);
-        return loadedResource;
+        return Resources.Load<Sprite>(resourceName);
     }
 
     public static Sprite GetBigIcon(this Language lang)
     {
         string resourceName = baseName + FindImageName(lang.LanguageCode) + BIG;
-        Sprite loadedResource = Resources.Load<Sprite>(resourceName);
-        return loadedResource;
+        return Resources.Load<Sprite>(resourceName);
     }
 
     /// <summary>

@@ -87,10 +87,7 @@ public class TaskCommandController
         /// </summary>
         public TaskCommand Create(string type)
         {
-            TaskCommand taskCommand;
-            taskCommand = taskCommand = container.Resolve(Type.GetType(type)) as TaskCommand;
-        
-            return taskCommand;
+            return container.Resolve(Type.GetType(type)) as TaskCommand;
         }
     }
 }

@@ -64,8 +64,7 @@ public class TaskCommandDataManager
     /// </summary>
     public TaskCommandGroupData GetTaskCommandGroupDataByName(string name)
     {
-        var taskCommandGroup = dataCollection.taskCommandGroupList.FirstOrDefault(cs => cs.name == name);
-        return taskCommandGroup;
+        return dataCollection.taskCommandGroupList.FirstOrDefault(cs => cs.name == name);
     }
 
     public bool HasTaskCommandGroup(string name)

@@ -132,8 +132,7 @@ namespace com.calnero.puzzlecafe {
         public MapItemBase GetItem(ItemData item){
             AreaData area = _areaDataManager.GetAreaById(item.areaId);
             MapAreaComponent mapArea = GetMapArea(area.templateName);
-            MapItemBase mapItem = mapArea.GetItem(item.templateName);
-            return mapItem;
+            return mapArea.GetItem(item.templateName);
         }
 
         /// <summary>
